@@ -12,7 +12,7 @@ public partial class terraincomposer_save : MonoBehaviour
     /// prelayer was pushed and must run next; 4 stopped mid-row by the time or object budget,
     /// resume at break_x_value.
     /// </summary>
-    public override int generate_output(prelayer_class prelayer3)
+    public virtual int generate_output(prelayer_class prelayer3)
     {
         #region Variables
 
