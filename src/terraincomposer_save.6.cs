@@ -165,7 +165,7 @@ public partial class terraincomposer_save  : MonoBehaviour{
 	
 		if(current_filter.type == condition_type_enum.Image){
 			if(current_filter.preimage.image_list_mode == list_condition_enum.Random){
-				current_filter.preimage.image_number = Random.Range(0, current_filter.preimage.image.Count - 1);
+				current_filter.preimage.image_number = Random.Range(0, current_filter.preimage.image.Count);
 			}
 		}
 	
@@ -180,7 +180,7 @@ public partial class terraincomposer_save  : MonoBehaviour{
 			current_subfilter = subfilter[current_filter.presubfilter.subfilter_index[s]];
 			if(current_subfilter.type == condition_type_enum.Image){
 				if(current_subfilter.preimage.image_list_mode == list_condition_enum.Random){
-					current_subfilter.preimage.image_number = Random.Range(0, current_subfilter.preimage.image.Count - 1);
+					current_subfilter.preimage.image_number = Random.Range(0, current_subfilter.preimage.image.Count);
 				}
 			}
 		}

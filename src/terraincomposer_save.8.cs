@@ -484,9 +484,9 @@ public partial class terraincomposer_save : MonoBehaviour
      float total;
 
      // Normalize all splatmap values correctly
-     for (int i = 0; i < preterrain.splatmap_resolution; i++)
+     for (int i = 0; i < preterrain1.splatmap_resolution; i++)
      {
-        for (int i2 = 0; i2 < preterrain.splatmap_resolution; i2++)
+        for (int i2 = 0; i2 < preterrain1.splatmap_resolution; i2++)
         {
             total = 0;
             for (int i3 = 0; i3 < length; i3++) total = total + preterrain1.map[i2, i, i3];

@@ -575,7 +575,7 @@ public partial class terraincomposer_save : MonoBehaviour
 		}
 		for (int i = 0; i < terrains.Count; ++i)
 		{
-			smooth_tool_terrain[i] = terrains[i].name;
+			if (terrains[i] != null) smooth_tool_terrain[i] = terrains[i].name;
 		}
 	}
 	

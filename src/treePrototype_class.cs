@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class treePrototype_class
+{
+	public GameObject prefab;
+	public float bendFactor;
+}
