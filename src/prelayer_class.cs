@@ -98,7 +98,7 @@ public class description_class
 	public List<int> layer_index = new List<int>();
 	public bool edit;
 	public bool layers_active = true;
-	public bool foldout = true;
+	public bool foldout;
 	public bool swap_select;
 	public bool copy_select;
 	public string swap_text = "S";

@@ -557,7 +557,7 @@ public partial class terraincomposer_save : MonoBehaviour {
                                 // last_value_declared. last_value_y holds one value per step along
                                 // x plus a margin. Example: a width of 1024 with a step of 4 gives
                                 // 257 values in world mode.
-                                if (!this.current_filter.last_value_declared) {
+                                if (!current_filter.last_value_declared) {
                                     current_filter.last_value_x = new float[1];
                                     if (generate_world_mode) current_filter.last_value_y = new float[(int)(prelayers[count_prelayer].prearea.area.width  / prelayers[count_prelayer].prearea.step.x + 1)];
                                     else current_filter.last_value_y = new float[(int)(terrains[0].size.x / terrains[0].prearea.step.x + 2)];

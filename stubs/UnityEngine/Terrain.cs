@@ -11,6 +11,10 @@ public class Terrain : Behaviour {
 		Vector3 p = transform.position, s = terrainData.size;
 		return terrainData.GetInterpolatedHeight((worldPosition.x - p.x) / s.x, (worldPosition.z - p.z) / s.z);
 	}
+
+	// Run-time links for matching edges; like Unity, not saved with the terrain.
+	[NonSerialized] public Terrain leftNeighbor, topNeighbor, rightNeighbor, bottomNeighbor;
+	public void SetNeighbors(Terrain left, Terrain top, Terrain right, Terrain bottom) { leftNeighbor = left; topNeighbor = top; rightNeighbor = right; bottomNeighbor = bottom; }
 }
 
 public class TerrainData : Object {
