@@ -295,6 +295,7 @@ public partial class terraincomposer_save : MonoBehaviour {
         detailPrototype2.dryColor = detailPrototype1.dryColor;
         detailPrototype2.renderMode = detailPrototype1.renderMode;
         detailPrototype2.bendFactor = detailPrototype1.bendFactor;
+        detailPrototype2.usePrototypeMesh = detailPrototype1.usePrototypeMesh;
 	}
 	public virtual void copy_terrain_details(terrain_class preterrain1, terrain_class preterrain2){
 		for(int t=0;t<preterrain1.detailPrototypes.Count;t++){ 
