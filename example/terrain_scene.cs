@@ -27,7 +27,6 @@ public static class terrain_scene
 		terraincomposer_save tc = new GameObject("TerrainComposer").AddComponent<terraincomposer_save>();
 		for (int z = 0; z < tiles; z++) for (int x = 0; x < tiles; x++)
 			tc.terrains.Add(new terrain_class { terrain = make_terrain("Terrain_" + x + "_" + z, x * 64, z * 64), tile_x = x, tile_z = z, tiles = new Vector2(tiles, tiles) });
-		tc.get_all_terrain_settings("(all)(fir)");
 		tc.add_prelayer(false);
 		prelayer_class prelayer = tc.prelayers[0];
 
@@ -63,9 +62,11 @@ public static class terrain_scene
 		// Unity's serializer gives the component a preterrain, which generate_begin reads first.
 		tc.preterrain = tc.terrains[0];
 		// A layer reads the terrain as the run found it, so the second run's splat, trees and grass
-		// follow the heights that the first one made.
+		// follow the heights that the first one made. generate_begin moves the terrain areas into world
+		// coordinates, so the editor reads the terrains afresh before each Generate.
 		int frames = 0;
 		for (int run = 0; run < 2; run++) {
+			tc.get_all_terrain_settings("(all)(fir)");
 			// The editor's Generate button: generation runs once generate_begin has started it (1).
 			int started = tc.generate_begin();
 			tc.generate = started == 1;

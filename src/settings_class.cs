@@ -34,7 +34,7 @@ public class settings_class
 	public int editor_basemap_distance_max;
 	public int runtime_basemap_distance_max;
 
-	// Counted by the "(cmn)" pass of loop_prelayer.
+	// Links counted by the database passes of loop_prelayer: prelayers in "(inf)", filters and subfilters in "(inf)" and "(fix)".
 	public int prelayers_linked;
 	public int filters_linked;
 	public int subfilters_linked;

@@ -863,9 +863,7 @@ public virtual void terrain_reset_splat (terrain_class preterrain1)
 						grass_detail[j].detail = new int[(int)terrains[0].detail_resolution, (int)terrains[0].detail_resolution]; 
 					}
 		
-					// This reads preterrain, which is set before this point by an earlier run or
-					// error path, not by the loop above.
-					grass_resolution_old = (int)preterrain.detail_resolution; 
+					grass_resolution_old = (int)terrains[0].detail_resolution; 
 				}				
 				
 				if (find_terrain(true) == false)
@@ -897,6 +895,7 @@ public virtual void terrain_reset_splat (terrain_class preterrain1)
 					tree_number = 0;
 					auto_speed_time = Time.realtimeSinceStartup;
 					generate_terrain_start();
+					generate = true; 
 					ret_value = 1; 
 				}
 			}

@@ -803,9 +803,7 @@ public partial class terraincomposer_save : MonoBehaviour
                                 break;
                             //Heightmap
                             case layer_output_enum.heightmap:
-                                // When exporting, heights are not summed, so exported height
-                                // values come only from the zero reset above.
-                                if (!button_export) heights[heightmap_y, heightmap_x] = heights[heightmap_y, heightmap_x] + filter_value * current_layer.strength;
+                                heights[heightmap_y, heightmap_x] = heights[heightmap_y, heightmap_x] + filter_value * current_layer.strength;
                                 break;
                             //Splat
                             case layer_output_enum.splat:
@@ -873,16 +871,15 @@ public partial class terraincomposer_save : MonoBehaviour
                         if (heightmap_output)
                         {
                                 // 16-bit height is split into hi and lo bytes in green and blue,
-                                // and written big-endian into a raw buffer with a fixed row width
-                                // of 2049 samples.
+                                // and written big-endian into a raw buffer, one row per heightmap row.
                                 convert_16to8_bit(heights[heightmap_y, heightmap_x]);
                                 color_per_pixel[0] = 0f;
                                 color_per_pixel[1] = (float)byte_hi * 1f / 255f;
                                 color_per_pixel[2] = (float)byte_lo * 1f / 255f;
                                 color_per_pixel[3] = 0f;
 
-                                export_bytes[heightmap_x * 2 + (heightmap_y * 2049 * 2)] = (byte)byte_hi;
-                                export_bytes[heightmap_x * 2 + 1 + (heightmap_y * 2049 * 2)] = (byte)byte_lo;
+                                export_bytes[heightmap_x * 2 + (heightmap_y * preterrain.terrain.terrainData.heightmapResolution * 2)] = (byte)byte_hi;
+                                export_bytes[heightmap_x * 2 + 1 + (heightmap_y * preterrain.terrain.terrainData.heightmapResolution * 2)] = (byte)byte_lo;
                         }
                         export_texture.SetPixel(map_x, map_y, color_per_pixel);
                     }

@@ -345,10 +345,9 @@ public partial class terraincomposer_save : MonoBehaviour {
         // Loop filters
         if (close_all_foldout) prefilter1.foldout = false;
         for (count_filter = 0; count_filter < prefilter1.filter_index.Count; count_filter++) {
-            // filter_index holds positions in the shared filter list, and current_filter is read
-            // before the range check further down. This lookup is why that check runs only in the
-            // database passes.
-            filter_class current_filter = filter[prefilter1.filter_index[count_filter]];
+            // filter_index holds positions in the shared filter list. A dangling index gives no
+            // filter here and is dealt with by the range check of the database passes below.
+            filter_class current_filter = prefilter1.filter_index[count_filter] < filter.Count ? filter[prefilter1.filter_index[count_filter]] : null;
 
             if (erase_deactive) {
                 if (!current_filter.active) {
@@ -372,8 +371,8 @@ public partial class terraincomposer_save : MonoBehaviour {
                     if (!info_database) {
                         erase_filter_reference(prefilter1, count_filter);
                         count_filter--;
-                        continue;
                     }
+                    continue;
                 }
                 else if (filter[prefilter1.filter_index[count_filter]].linked) {
                     Debug.Log("Filter double linked -> " + prefilter1.filter_index[count_filter]);
@@ -458,7 +457,7 @@ public partial class terraincomposer_save : MonoBehaviour {
 
                 // Loop subfilters
                 for (count_subfilter = 0; count_subfilter < current_filter.presubfilter.subfilter_index.Count; count_subfilter++) {
-                    subfilter_class current_subfilter = subfilter[current_filter.presubfilter.subfilter_index[count_subfilter]]; 
+                    subfilter_class current_subfilter = current_filter.presubfilter.subfilter_index[count_subfilter] < subfilter.Count ? subfilter[current_filter.presubfilter.subfilter_index[count_subfilter]] : null; 
 
                     if (erase_deactive) {
                         if (!current_subfilter.active) {
@@ -481,8 +480,8 @@ public partial class terraincomposer_save : MonoBehaviour {
                             if (!info_database) {
                                 erase_subfilter_reference(current_filter.presubfilter, count_subfilter);
                                 count_subfilter--;
-                                continue;
                             }
+                            continue;
                         }
                         else {
                             if (subfilter[current_filter.presubfilter.subfilter_index[count_subfilter]].linked) {
@@ -599,7 +598,7 @@ public partial class terraincomposer_save : MonoBehaviour {
                             filter[prefilter1.filter_index[count_filter1]].preimage.precolor_range.erase_color_range(count_color_range);
                             count_color_range--;
                         }
-                        else if (filter[prefilter1.filter_index[count_filter1]].preimage.precolor_range.color_range[count_color_range].select_output > index) filter[prefilter1.filter_index[count_filter1]].preimage.precolor_range.color_range[count_color_range].select_output = index;
+                        else if (filter[prefilter1.filter_index[count_filter1]].preimage.precolor_range.color_range[count_color_range].select_output > index) filter[prefilter1.filter_index[count_filter1]].preimage.precolor_range.color_range[count_color_range].select_output--;
                     }
                 }
             }

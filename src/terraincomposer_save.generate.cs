@@ -5,9 +5,10 @@ using System.Collections.Generic;
 public partial class terraincomposer_save : MonoBehaviour {
 
 	/// <summary>
-	/// The start of generation. After Generate (generate_begin) the engine's frames each run one slice of
-	/// the active prelayer: after code 3 the field prelayer names the nested prelayer and after 2 the
-	/// parent or the next terrain, so the next frame goes on with the right one until generate is off.
+	/// The start of generation. Once Generate has run generate_begin (1, started) and turned generate
+	/// on, each frame runs one slice of the active prelayer: after code 3 the field prelayer names the
+	/// nested prelayer and after 2 the parent or the next terrain, so the next frame goes on with the
+	/// right one until generate_output turns generate off.
 	/// </summary>
 	public virtual void Update()
 	{
