@@ -67,10 +67,8 @@ public static class terrain_scene
 		int frames = 0;
 		for (int run = 0; run < 2; run++) {
 			tc.get_all_terrain_settings("(all)(fir)");
-			// The editor's Generate button: generation runs once generate_begin has started it (1).
-			int started = tc.generate_begin();
-			tc.generate = started == 1;
-			Console.WriteLine("  generate_begin: " + started);
+			// The editor's Generate button: generate_begin turns generate on when it starts (1).
+			Console.WriteLine("  generate_begin: " + tc.generate_begin());
 			for (; tc.generate; frames++) {
 				tc.Update();
 				Frame.advance(1 / 60f);

@@ -254,19 +254,23 @@ public class DataModelTests
 		m.prefilter.filter_index.Add(0);           // shares filter 0 with l
 		tc.filter.Add(new filter_class());         // filter 1: unused
 		filter_class inner = F(layer(tc.prelayers[1], layer_output_enum.color, 0, true).prefilter, 0);
+		l.prefilter.filter_index.Add(7);           // dangling filter reference
+		tc.filter[0].presubfilter.subfilter_index.Add(7); // dangling subfilter reference
 
-		tc.loop_prelayer("(inf)", 0, false);
+		tc.loop_prelayer("(inf)", 0, false);       // logs the dangling ones and leaves them
 		Assert.Equal((1, 2, 1), (tc.settings.prelayers_linked, tc.settings.filters_linked, tc.settings.subfilters_linked));
 		Assert.Equal((3, 3, 2, 9), (tc.prelayers.Count, tc.filter.Count, tc.subfilter.Count, lost.prelayer_index));
+		Assert.Equal(new[] { 0, 7 }, l.prefilter.filter_index);
+		Assert.Equal(new[] { 1, 7 }, tc.filter[0].presubfilter.subfilter_index);
 
 		tc.loop_prelayer("(fix)", 0, false);
 		Assert.Equal(2, tc.prelayers.Count);
 		Assert.Equal((false, -1), (lost.prelayer_created, lost.prelayer_index));
 		Assert.Equal(3, tc.filter.Count);          // the unused one gone, m's own copy of filter 0 added
 		Assert.Same(inner, F(tc.prelayers[1].layer[0].prefilter, 0));
-		Assert.Equal(new[] { 0 }, l.prefilter.filter_index);
+		Assert.Equal(new[] { 0 }, l.prefilter.filter_index); // dangling entry erased
 		Assert.Equal(1, m.prefilter.filter_index[0]);
-		Assert.Same(s, S(tc.filter[0], 0));
+		Assert.Same(s, Assert.Single(tc.filter[0].presubfilter.subfilter_index.ConvertAll(i => tc.subfilter[i]))); // dangling entry erased
 		Assert.Equal(2, tc.subfilter.Count);
 		Assert.NotSame(s, S(F(m.prefilter, 0), 0));
 		Assert.Equal(1, o.prelayer_index);
@@ -415,6 +419,7 @@ public class DataModelTests
 		precolor_range_class sel = img.preimage.precolor_range;
 		entry(sel.color_range, sel.color_range_value, new color_range_class { select_output = 0 });
 		color_range_class next = entry(sel.color_range, sel.color_range_value, new color_range_class { select_output = 1 });
+		color_range_class last = entry(sel.color_range, sel.color_range_value, new color_range_class { select_output = 2 });
 		img.precurve_list[1].active = false;
 		tc.add_filter(1, lc.prefilter);
 		F(lc.prefilter, 1).active = false;
@@ -426,8 +431,8 @@ public class DataModelTests
 		tc.loop_prelayer("(ed)", 0, false);
 		Assert.Equal(new[] { lc, lt }, p0.layer);
 		Assert.Equal(new[] { keep }, output.color_range);
-		Assert.Equal(new[] { next }, sel.color_range);
-		Assert.Equal(0, next.select_output);
+		Assert.Equal(new[] { next, last }, sel.color_range);
+		Assert.Equal((0, 1), (next.select_output, last.select_output)); // selections above the erased output move down by one
 		Assert.Equal(new[] { img }, lc.prefilter.filter_index.ConvertAll(i => tc.filter[i]));
 		Assert.Single(img.precurve_list);
 		Assert.Equal(new[] { son }, img.presubfilter.subfilter_index.ConvertAll(i => tc.subfilter[i]));

@@ -70,11 +70,10 @@ public class GenerationTests
 		value.calc_value();
 	}
 
-	// Generate, then frames until generate is off; returns the frames run.
+	// Generate (which turns generate on), then frames until generate is off; returns the frames run.
 	static int generate(terraincomposer_save tc)
 	{
 		Assert.Equal(1, tc.generate_begin());
-		tc.generate = true;
 		int frames = 0;
 		for (; tc.generate && frames < 3000; frames++) {
 			tc.Update();
@@ -279,6 +278,20 @@ public class GenerationTests
 		Assert.Equal(new Color(0, 1, 0, 1), tc.export_texture.GetPixel(28, 10));
 		Assert.Equal(1, tc.generate_export);
 		Assert.Equal(new float[] { 1, 0 }, weights(tc, 28, 10));
+
+		// A heightmap layer (half the terrain's height, which rises with y; another output on so that it is
+		// read) fills export_bytes: rows by heightmap y, 16 bit hi/lo, non-zero above row 0; the heights stay.
+		tc = make();
+		heights(tc.terrains[0].terrain, (x, y) => y / 64f);
+		tc.button_export = true;
+		tc.tree_output = true;
+		layer(tc, layer_output_enum.heightmap, condition_type_enum.Height, 0.5f);
+		generate(tc);
+		Assert.Equal(33 * 33 * 2, tc.export_bytes.Length);
+		for (int y = 0; y < 33; y++) for (int x = 0; x < 33; x++) {
+			Assert.Equal(y / 128f, (tc.export_bytes[(y * 33 + x) * 2] * 256 + tc.export_bytes[(y * 33 + x) * 2 + 1]) / 65535f, 1e-4f);
+			Assert.Equal(y / 64f, heights_of(tc, 0)[y, x], 4);
+		}
 	}
 
 	[Fact]
@@ -302,6 +315,9 @@ public class GenerationTests
 			(condition_type_enum.Height, (tc, f) => {}, 20 / 64f),
 			(condition_type_enum.Image, (tc, f) => { f.preimage.image[0] = image; f.preimage.image_auto_scale = false; f.preimage.conversion_step = new Vector2(2, 2); }, 0.7f),
 			(condition_type_enum.Always, (tc, f) => f.curve_position = 0.35f, 0.35f),
+			// A lerp subfilter at 0 takes the point's own input times its strength wherever it blends with
+			// the neighbour values (buffers made by the "(slv)" pass).
+			(condition_type_enum.Always, (tc, f) => { f.curve_position = 0.35f; tc.subfilter.Add(new subfilter_class { type = condition_type_enum.Always, mode = subfilter_mode_enum.lerp, curve_position = 0, strength = 0.5f }); f.presubfilter.subfilter_index.Add(tc.subfilter.Count - 1); }, 0.175f),
 			(condition_type_enum.RandomRange, (tc, f) => f.range_end = 0, 0),
 			(condition_type_enum.Splatmap, (tc, f) => { f.splat_index = 1; tc.texture_fill(tc.terrains[0].terrain.terrainData.alphamapTextures[0], new Color(0.4f, 0.6f, 0, 0), true); }, 0.6f),
 		};
@@ -378,7 +394,7 @@ public class GenerationTests
 		tc = make();
 		layer(tc, layer_output_enum.heightmap, condition_type_enum.Height);
 		Assert.Equal(1, tc.generate_begin());
-		tc.generate = true;
+		Assert.True(tc.generate);
 		tc.prelayer.prearea.step = Vector2.zero;
 		tc.Update();
 		Assert.False(tc.generate);

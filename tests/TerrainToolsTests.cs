@@ -168,7 +168,7 @@ public class TerrainToolsTests
 		tc.copy_terrain_trees(e, e2);
 		tc.copy_terrain_details(e, e2);
 		Assert.Equal((rock, pine, stone), (e2.splatPrototypes[0].texture, e2.treePrototypes[0].prefab, e2.detailPrototypes[1].prototype));
-		// Fails until copy_terrain_detail copies usePrototypeMesh (first-commit slip, see the report).
+		// A mesh detail stays a mesh detail in the copy.
 		Assert.True(e2.detailPrototypes[1].usePrototypeMesh);
 		tc.set_all_terrain_trees(e);
 		tc.set_all_terrain_details(e);
