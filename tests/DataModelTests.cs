@@ -303,7 +303,7 @@ public class DataModelTests
 		precolor_range_class pr = f.preimage.precolor_range;
 		color_range_class r = entry(pr.color_range, pr.color_range_value, new color_range_class { swap_select = true });
 		filter_class fc = tc.copy_filter(f, true);
-		fc.precurve_list[0].curve.AddKey(0.5f, 1);
+		fc.precurve_list[0].curve.AddKey(new Keyframe(0.5f, 1));
 		fc.preimage.precolor_range.color_range[0].color_start = Color.white;
 		S(fc, 0).strength = 1;
 		Assert.Equal(0.5f, f.precurve_list[0].curve.Evaluate(0.5f));
@@ -315,7 +315,7 @@ public class DataModelTests
 		Assert.Equal((Color.white, false), (r.color_end, rc.swap_select));
 		tc.copy_precolor_range(pr).color_range_value.value[0] = 9;
 		Assert.Equal(1, pr.color_range_value.value[0]);
-		tc.copy_animation_curve(f.precurve_list[0]).curve.AddKey(0.5f, 1);
+		tc.copy_animation_curve(f.precurve_list[0]).curve.AddKey(new Keyframe(0.5f, 1));
 		Assert.Equal(0.5f, f.precurve_list[0].curve.Evaluate(0.5f));
 
 		tree_class t = tree(l);

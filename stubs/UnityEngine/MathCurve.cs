@@ -19,7 +19,6 @@ public class AnimationCurve {
 		get => (Keyframe[])m_keys.Clone();
 		set { m_keys = (Keyframe[])value.Clone(); Array.Sort(m_keys, (p, q) => p.time.CompareTo(q.time)); }
 	}
-	public int length => m_keys.Length;
 	public Keyframe this[int index] => m_keys[index];
 
 	public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) {
@@ -40,17 +39,6 @@ public class AnimationCurve {
 		m_keys = k;
 		return i;
 	}
-	// the new key's tangents follow its neighbours: the mean slope of the segments on each side
-	public int AddKey(float time, float value) {
-		int i = AddKey(new Keyframe(time, value));
-		if (i < 0) return i;
-		float sum = 0; int n = 0;
-		if (i > 0) { sum += (value - m_keys[i - 1].value) / (time - m_keys[i - 1].time); n++; }
-		if (i < m_keys.Length - 1) { sum += (m_keys[i + 1].value - value) / (m_keys[i + 1].time - time); n++; }
-		if (n > 0) m_keys[i].inTangent = m_keys[i].outTangent = sum / n;
-		return i;
-	}
-
 	// cubic Hermite between the keys around t, using outTangent of the left key and inTangent of the right; clamped outside the keys
 	public float Evaluate(float t) {
 		int n = m_keys.Length;
