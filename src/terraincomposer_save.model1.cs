@@ -1,6 +1,4 @@
 using UnityEngine;
-using System;
-using System.Collections.Generic;
 
 public partial class terraincomposer_save : MonoBehaviour {
 	/// <summary>

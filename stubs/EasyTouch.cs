@@ -2,7 +2,7 @@
 using UnityEngine;
 
 public class EasyTouch {
-	public enum SwipeType { None, Left, Right, Up, Down, Other }
+	public enum SwipeType { None, Left, Right }
 }
 
 public class Gesture {

@@ -55,7 +55,6 @@ public class Object {
 }
 
 [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute {}
-[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute {}
 
 public class GameObject : Object {
 	// every live object of the scene; Resources templates are not in it
@@ -128,9 +127,7 @@ public class Component : Object {
 	public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component => go.GetComponentsInChildren<T>(includeInactive);
 }
 
-public class Behaviour : Component {
-	public bool enabled = true;
-}
+public class Behaviour : Component {}
 
 public class MonoBehaviour : Behaviour {
 	// runs the routine to its first yield; Frame.advance resumes it
@@ -165,7 +162,6 @@ public class Transform : Component, IEnumerable {
 	public Transform GetChild(int index) => children[index];
 	public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
-	public Vector3 localPosition { get => local_position; set => local_position = value; }
 	public Vector3 localScale { get => local_scale; set => local_scale = value; }
 	Vector3 lossy_scale {
 		get {

@@ -49,12 +49,12 @@ static class Cloner {
 		? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
 
 	// Fields of the engine's own types are all copied; fields of project types only as Unity serializes them:
-	// public or [SerializeField], not [NonSerialized], readonly or of a type Unity cannot serialize.
+	// public, not [NonSerialized], readonly or of a type Unity cannot serialize.
 	static void copy_fields(object from, object to, int depth, Dictionary<Object, Object> map) {
 		for (Type t = from.GetType(); t != null; t = t.BaseType)
 			foreach (FieldInfo f in t.GetFields(all)) {
 				if (f.IsDefined(typeof(NonSerializedAttribute))) continue;
-				if (t.Assembly != stubs && (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || !serializable(f.FieldType))) continue;
+				if (t.Assembly != stubs && (f.IsInitOnly || !f.IsPublic || !serializable(f.FieldType))) continue;
 				f.SetValue(to, copy(f.GetValue(from), depth, map));
 			}
 	}

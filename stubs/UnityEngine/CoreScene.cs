@@ -11,7 +11,6 @@ namespace UnityEngine {
 
 public static class Time {
 	public static float deltaTime { get; internal set; }
-	public static float time { get; internal set; }
 	public static float realtimeSinceStartup { get; internal set; }
 }
 
@@ -51,7 +50,6 @@ public static class Frame {
 		time += delta_time;
 		realtime += delta_time;
 		Time.deltaTime = delta_time;
-		Time.time = (float)time;
 		Time.realtimeSinceStartup = (float)realtime;
 		global::iTween.advance(delta_time);
 		foreach (Coroutine c in running.ToArray()) {
@@ -70,7 +68,7 @@ public static class Frame {
 		global::iTween.moves.Clear();
 		Resources.cache.Clear();
 		time = realtime = 0;
-		Time.deltaTime = Time.time = Time.realtimeSinceStartup = 0;
+		Time.deltaTime = Time.realtimeSinceStartup = 0;
 		Application.loadedLevelName = null;
 	}
 }

@@ -7,7 +7,6 @@ public struct Vector2 {
 	public float x, y;
 	public Vector2(float x, float y) { this.x = x; this.y = y; }
 	public static Vector2 zero => new Vector2(0, 0);
-	public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 	public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
 	public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
 	// equal within Unity's tolerance of 1e-5
@@ -15,8 +14,6 @@ public struct Vector2 {
 	public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
 	public override bool Equals(object o) => o is Vector2 v && x.Equals(v.x) && y.Equals(v.y);
 	public override int GetHashCode() => HashCode.Combine(x, y);
-	public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-	public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
 }
 
 [Serializable]
@@ -39,7 +36,6 @@ public struct Vector3 {
 	public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
 	public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
 	public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-	public static Vector3 operator *(float d, Vector3 a) => a * d;
 	public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
 }
 

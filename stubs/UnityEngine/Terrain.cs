@@ -144,7 +144,7 @@ public class TreePrototype {
 	public float bendFactor;
 }
 
-public enum DetailRenderMode { GrassBillboard, VertexLit, Grass }
+public enum DetailRenderMode { GrassBillboard, Grass }
 
 // Defaults are Unity's.
 [Serializable]
