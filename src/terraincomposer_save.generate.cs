@@ -147,7 +147,8 @@ public partial class terraincomposer_save : MonoBehaviour {
 		terrain_class preterrain1 = terrains[prelayer.count_terrain];
 		set_image_terrain_mode(prelayer.count_terrain);
 		tree_instances.Clear();
-		if (grass_output) {
+		// generate_begin has just made the grass buffers for the first terrain.
+		if (grass_output && !first) {
 			grass_resolution_old = (int)preterrain1.detail_resolution;
 			for (int i = 0; i < grass_detail.Length; i++) grass_detail[i].detail = new int[grass_resolution_old, grass_resolution_old];
 		}

@@ -28,10 +28,8 @@ public partial class terraincomposer_save : MonoBehaviour {
 	public virtual void erase_subfilter(int subfilter_number, presubfilter_class presubfilter) {
 		if (presubfilter.subfilter_index.Count > 0) {
 			int subfilter_index = presubfilter.subfilter_index[subfilter_number];
-			subfilter[subfilter_index] = subfilter[subfilter.Count-1];
-			subfilter.RemoveAt(subfilter.Count-1);
 			presubfilter.subfilter_index.RemoveAt(subfilter_number);
-			relink_subfilter_index(subfilter_index);
+			erase_subfilter_unlinked(subfilter_index);
 		}
 	}
 
