@@ -59,8 +59,6 @@ public static class terrain_scene
 
 		tc.disable_outputs();
 		tc.heightmap_output = tc.splat_output = tc.tree_output = tc.grass_output = true;
-		// Unity's serializer gives the component a preterrain, which generate_begin reads first.
-		tc.preterrain = tc.terrains[0];
 		// A layer reads the terrain as the run found it, so the second run's splat, trees and grass
 		// follow the heights that the first one made. generate_begin moves the terrain areas into world
 		// coordinates, so the editor reads the terrains afresh before each Generate.

@@ -33,4 +33,14 @@ public partial class terraincomposer_save : MonoBehaviour
 		preterrain1.basemap_resolution = data.baseMapResolution;
 		get_terrain_resolution_to_list(preterrain1);
 	}
+
+	/// <summary>
+	/// The heading of the terrain list: "Terrain:" for one entry, with the count for several,
+	/// e.g. "Terrains: 4".
+	/// </summary>
+	public virtual void set_terrain_text()
+	{
+		if (terrains.Count > 1) terrain_text = "Terrains: " + terrains.Count;
+		else terrain_text = "Terrain:";
+	}
 }
