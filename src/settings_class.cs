@@ -23,7 +23,8 @@ public class settings_class
 	public float global_height_level;
 	public float global_degree_strength = 1;
 	public float global_degree_level;
-	public int smooth_angle;
+	// Samples either side of a point that its angle reads; at 0 it would compare the point with itself.
+	public int smooth_angle = 1;
 	public int round_angle;
 
 	public bool resolution_density;

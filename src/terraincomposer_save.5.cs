@@ -162,6 +162,8 @@ public partial class terraincomposer_save : MonoBehaviour {
                                     count_splat--;
                                 }
                             }
+                            // An Image filter with edge blur adds up its shares per splat prototype.
+                            layer.splat_output.splat_calc = new List<float>(new float[terrains[0].terrain.terrainData.splatPrototypes.Length]);
                         }
                         else if (layer.output == layer_output_enum.grass) {
                             for (count_grass = 0; count_grass < layer.grass_output.grass_value.active.Count; count_grass++) {
@@ -225,7 +227,7 @@ public partial class terraincomposer_save : MonoBehaviour {
                         else layer.foldout = false;
                     }                           
     
-                    for (int count_tree = 0; count_tree < layer.tree_output.tree.Count; count_tree++) {
+                    for (count_tree = 0; count_tree < layer.tree_output.tree.Count; count_tree++) {
                         if (prefilter_index) {
                             // Trees follow the same rule: an inactive entry, or one pointing past
                             // the first terrain's tree prototypes, is erased together with its

@@ -18,9 +18,8 @@ public partial class terraincomposer_save : MonoBehaviour {
 	/// <summary>
 	/// Mixes one filter's value at a point into filter_value: its input by type, its subfilters (smooth
 	/// and lerp ones reshape filter_input, strength ones make subfilter_value), its curve list, then its
-	/// output mode, mixed in by strength times subfilter_value. On splat, colour and grass layers the
-	/// value then picks the output entry (through the entry list's curve, as for trees), whose buffer
-	/// gets the layer's strength times subfilter_value and filter_strength.
+	/// output mode, mixed in by strength times subfilter_value. calc_layer_entry then fills the entry
+	/// buffers of splat, colour and grass layers.
 	/// </summary>
 	public virtual void calc_filter_value(filter_class filter, float counter_y, float x)
 	{
@@ -48,9 +47,11 @@ public partial class terraincomposer_save : MonoBehaviour {
 			case condition_type_enum.Current: filter_input = filter_value; break;
 			case condition_type_enum.MaxCount:
 				// As for subfilters: it counts the chances the filters before it left, and past
-				// output_max it takes the chance away. filter_value is left as it is.
+				// output_max it takes the chance away, from the entry buffers too. filter_value is
+				// left as it is.
 				if (filter.output_count >= filter.output_max) subfilter_value = 0;
 				else if (subfilter_value >= filter.output_count_min) filter.output_count++;
+				calc_layer_entry(filter);
 				return;
 			case condition_type_enum.RawHeightmap:
 				calc_raw_value(filter.raw, layer_x, layer_y);
@@ -101,18 +102,37 @@ public partial class terraincomposer_save : MonoBehaviour {
 			case condition_output_enum.devide: result = filter_value / filter_input; break;
 			case condition_output_enum.difference: result = Mathf.Abs(filter_value - filter_input); break;
 			case condition_output_enum.average: result = (filter_value + filter_input) / 2; break;
-			case condition_output_enum.max: result = Math.Max(filter_value, filter_input); break;
-			case condition_output_enum.min: result = Math.Min(filter_value, filter_input); break;
+			case condition_output_enum.max: result = Mathf.Max(filter_value, filter_input); break;
+			case condition_output_enum.min: result = Mathf.Min(filter_value, filter_input); break;
 		}
 		filter_value += (result - filter_value) * filter.strength * subfilter_value;
+		calc_layer_entry(filter);
+	}
 
-		// The entry whose share of the value list holds filter_value, clamped as for trees and objects.
-		int pick_entry(value_class value1, int count) => Math.Clamp(Mathf.FloorToInt(value1.curve.Evaluate(filter_value) * count), 0, count - 1);
+	/// <summary>
+	/// The entry whose share of the value list holds filter_value, clamped as for trees and objects.
+	/// </summary>
+	public virtual int pick_entry(value_class value1, int count)
+	{
+		return Mathf.Clamp(Mathf.FloorToInt(value1.curve.Evaluate(filter_value) * count), 0, count - 1);
+	}
+
+	/// <summary>
+	/// On splat, colour and grass layers filter_value picks the output entry (through the entry list's
+	/// curve, as for trees), whose buffer gets the layer's strength times subfilter_value and
+	/// filter_strength. An Image filter that blurs edges in select mode gives each splat prototype
+	/// that amount times its share of the blurred block (splat_calc) instead.
+	/// </summary>
+	public virtual void calc_layer_entry(filter_class filter)
+	{
 		float amount = current_layer.strength * subfilter_value * filter_strength;
 		if (current_layer.output == layer_output_enum.splat) {
 			Array.Clear(preterrain.splat, 0, preterrain.splat.Length);
 			splat_output_class splat_output1 = current_layer.splat_output;
-			if (splat_output1.splat.Count > 0) preterrain.splat[splat_output1.splat[pick_entry(splat_output1.splat_value, splat_output1.splat.Count)]] = amount;
+			if (filter.type == condition_type_enum.Image && filter.preimage.edge_blur && filter.preimage.select_mode == select_mode_enum.select) {
+				for (int p = 0; p < splat_output1.splat_calc.Count; p++) preterrain.splat[p] = splat_output1.splat_calc[p] * amount;
+			}
+			else if (splat_output1.splat.Count > 0) preterrain.splat[splat_output1.splat[pick_entry(splat_output1.splat_value, splat_output1.splat.Count)]] = amount;
 		}
 		else if (current_layer.output == layer_output_enum.color) {
 			// Within the picked range the colour runs from color_start to color_end.
@@ -191,15 +211,20 @@ public partial class terraincomposer_save : MonoBehaviour {
 	/// </summary>
 	public virtual void set_neighbor(int mode)
 	{
-		Terrain neighbor(float x, float z) {
-			int t = find_terrain_by_position(new Vector3(x, 0, z));
-			return mode == 1 && t != -1 ? terrains[t].terrain : null;
-		}
 		for (int t = 0; t < terrains.Count; t++) {
 			Rect rect = terrains[t].rect;
-			terrains[t].terrain.SetNeighbors(neighbor(rect.center.x - rect.width, rect.center.y), neighbor(rect.center.x, rect.center.y + rect.height),
-				neighbor(rect.center.x + rect.width, rect.center.y), neighbor(rect.center.x, rect.center.y - rect.height));
+			terrains[t].terrain.SetNeighbors(find_neighbor(mode, rect.center.x - rect.width, rect.center.y), find_neighbor(mode, rect.center.x, rect.center.y + rect.height),
+				find_neighbor(mode, rect.center.x + rect.width, rect.center.y), find_neighbor(mode, rect.center.x, rect.center.y - rect.height));
 		}
+	}
+
+	/// <summary>
+	/// The terrain at world point (x, z) in mode 1, else none.
+	/// </summary>
+	public virtual Terrain find_neighbor(int mode, float x, float z)
+	{
+		int t = find_terrain_by_position(new Vector3(x, 0, z));
+		return mode == 1 && t != -1 ? terrains[t].terrain : null;
 	}
 
 	/// <summary>
@@ -227,7 +252,7 @@ public partial class terraincomposer_save : MonoBehaviour {
 		object_material_class object_material = object1.object_material;
 		object_material.combine_count = new List<int>();
 		object_material.combine_parent = new List<GameObject>();
-		for (int i = 0; i < Math.Max(1, object_material.material.Count); i++) {
+		for (int i = 0; i < Mathf.Max(1, object_material.material.Count); i++) {
 			object_material.combine_count.Add(0);
 			object_material.combine_parent.Add(null);
 		}

@@ -486,6 +486,8 @@ public partial class terraincomposer_save : MonoBehaviour
 		float num6 = 1f;
 		float num7 = 1f;
 		heights = preterrain1.terrain.terrainData.GetHeights(0, 0, heightmapResolution, heightmapResolution);
+		// heights is [row, column]; calc_terrain_angle takes the column as x and the row as y, in world units.
+		float unit = preterrain1.terrain.terrainData.size.x / (heightmapResolution - 1);
 		// Each pass blurs along one axis and then the other, in place, so later samples see values
 		// already smoothed in the same pass.
 		for (int i = 0; i < smooth_tool_repeat; i += 1)
@@ -510,7 +512,7 @@ public partial class terraincomposer_save : MonoBehaviour
 						num6 = smooth_tool_height_curve.curve.Evaluate(num);
 						// In advanced mode the reduction is scaled by curves over the height and
 						// over the slope angle normalised by 90 degrees.
-						num7 = smooth_tool_angle_curve.curve.Evaluate(calc_terrain_angle(preterrain1, j, num8, settings.smooth_angle) / 90);
+						num7 = smooth_tool_angle_curve.curve.Evaluate(calc_terrain_angle(preterrain1, num8 * unit, j * unit, settings.smooth_angle) / 90);
 					}
 					num2 *= 1 - strength * num6 * num7;
 					num5 = num2 + (num3 + num4) / 2;
@@ -532,7 +534,7 @@ public partial class terraincomposer_save : MonoBehaviour
 					if (smooth_tool_advanced)
 					{
 						num6 = smooth_tool_height_curve.curve.Evaluate(num);
-						num7 = smooth_tool_angle_curve.curve.Evaluate(calc_terrain_angle(preterrain1, k, num8, settings.smooth_angle) / 90);
+						num7 = smooth_tool_angle_curve.curve.Evaluate(calc_terrain_angle(preterrain1, num8 * unit, k * unit, settings.smooth_angle) / 90);
 					}
 					num2 *= 1 - strength * num6 * num7;
 					num5 = num2 + (num3 + num4) / 2;

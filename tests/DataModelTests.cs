@@ -386,6 +386,11 @@ public class DataModelTests
 		Assert.Equal((0, 0), (lt.tree_output.placed, t.placed));
 		Assert.Equal(0.2f, f.precurve_list[0].default_curve.Evaluate(0.5f), 4);
 
+		// Finding a filter of the second tree opens that tree, not the first.
+		tree_class t1 = tree(lt);
+		tc.loop_prelayer("(ff)", t1.prefilter.filter_index[0], false);
+		Assert.Equal((false, true, true), (t.foldout, t1.foldout, lt.tree_output.foldout));
+
 		lc.foldout = true;
 		tc.loop_prelayer("(fl)(tree)(false)", 0, false); // unfolds the tree layers, folds the others
 		Assert.Equal((true, false), (lt.foldout, lc.foldout));

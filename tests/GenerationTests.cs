@@ -31,8 +31,6 @@ public class GenerationTests
 		tc.get_all_terrain_settings("(all)(fir)");
 		tc.add_prelayer(false);
 		tc.disable_outputs();
-		// Unity's serializer would have made preterrain; generate_begin reads it before setting it.
-		tc.preterrain = tc.terrains[0];
 		return tc;
 	}
 
@@ -160,6 +158,46 @@ public class GenerationTests
 			Assert.Equal(new float[] { 0.8f, 0, 0.2f }, rgb.Select(v => (float)Math.Round(v, 4)).ToArray());
 			if (mode == 2) Assert.Equal(new float[] { 1, 0, 0 }, weights(tc, 9, 9));
 		}
+	}
+
+	[Fact]
+	public void Splat_image_filter_with_edge_blur_blends_the_border_of_two_ranges()
+	{
+		// Red on the left half selects prototype 0, green on the right prototype 1; a 5 x 5 block blurs.
+		terraincomposer_save tc = make();
+		filter_class f = layer(tc, layer_output_enum.splat, condition_type_enum.Image);
+		splat_output_class splat = tc.prelayers[0].layer[0].splat_output;
+		splat.splat.AddRange(new[] { 0, 1 });
+		entries(splat.splat_value, 2);
+		Texture2D image = new Texture2D(32, 32);
+		for (int y = 0; y < 32; y++) for (int x = 0; x < 32; x++) image.SetPixel(x, y, x < 16 ? new Color(1, 0, 0) : new Color(0, 1, 0));
+		f.preimage.image[0] = image;
+		f.preimage.image_auto_scale = false;
+		f.preimage.conversion_step = new Vector2(64f / 31, 64f / 31);
+		f.preimage.select_mode = select_mode_enum.select;
+		f.preimage.edge_blur = true;
+		f.preimage.edge_blur_radius = 2;
+		for (int r = 0; r < 2; r++) f.preimage.precolor_range.color_range.Add(new color_range_class { color_start = r == 0 ? new Color(1, 0, 0) : new Color(0, 1, 0), select_output = r });
+		entries(f.preimage.precolor_range.color_range_value, 2);
+		generate(tc);
+		Assert.Equal(new float[] { 1, 0 }, weights(tc, 8, 10));
+		Assert.Equal(new float[] { 0.6f, 0.4f }, weights(tc, 15, 10), new Close());
+		Assert.Equal(new float[] { 0.4f, 0.6f }, weights(tc, 16, 10), new Close());
+		Assert.Equal(new float[] { 0, 1 }, weights(tc, 24, 10));
+	}
+
+	[Fact]
+	public void MaxCount_filter_stops_a_splat_layer_after_output_max_points()
+	{
+		terraincomposer_save tc = make();
+		layer(tc, layer_output_enum.splat, condition_type_enum.Always).curve_position = 0.75f;
+		splat_output_class splat = tc.prelayers[0].layer[0].splat_output;
+		splat.splat.AddRange(new[] { 0, 1 });
+		entries(splat.splat_value, 2);
+		filter(tc, 0, condition_type_enum.MaxCount).output_max = 10;
+		generate(tc);
+		int painted = Enumerable.Range(0, 32 * 32).Count(i => weights(tc, i % 32, i / 32)[1] > 0);
+		Assert.Equal(10, painted);
 	}
 
 	[Fact]
@@ -315,6 +353,8 @@ public class GenerationTests
 			(condition_type_enum.Height, (tc, f) => {}, 20 / 64f),
 			(condition_type_enum.Image, (tc, f) => { f.preimage.image[0] = image; f.preimage.image_auto_scale = false; f.preimage.conversion_step = new Vector2(2, 2); }, 0.7f),
 			(condition_type_enum.Always, (tc, f) => f.curve_position = 0.35f, 0.35f),
+			// The ramp's angle by the default smooth_angle: its corners a sample either side, atan(rise / run) / 90.
+			(condition_type_enum.Steepness, (tc, f) => {}, Mathf.Atan(Mathf.Round(40f / 64 * 101) / 101 / (64f / 33 * 3)) * Mathf.Rad2Deg / 90),
 			// A lerp subfilter at 0 takes the point's own input times its strength wherever it blends with
 			// the neighbour values (buffers made by the "(slv)" pass).
 			(condition_type_enum.Always, (tc, f) => { f.curve_position = 0.35f; tc.subfilter.Add(new subfilter_class { type = condition_type_enum.Always, mode = subfilter_mode_enum.lerp, curve_position = 0, strength = 0.5f }); f.presubfilter.subfilter_index.Add(tc.subfilter.Count - 1); }, 0.175f),

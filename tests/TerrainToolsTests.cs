@@ -295,6 +295,19 @@ public class TerrainToolsTests
 			Assert.True(h[16, 17] > 0 && h[15, 16] > 0);
 			Assert.Equal(0f, h[0, 0]);
 		}
+
+		// An angle curve that passes only slopes (columns 16 on rise along x): the spike on the slope is
+		// smoothed into it, the one on flat ground stays.
+		terrain_class c = add("C", 96, 0);
+		float[,] s = new float[33, 33];
+		for (int y = 0; y < 33; y++) for (int x = 0; x < 33; x++) s[y, x] = x < 16 ? 0.2f : 0.2f + (x - 16) * 0.02f;
+		s[4, 24] = s[24, 4] = 0.8f;
+		c.terrain.terrainData.SetHeights(0, 0, s);
+		tc.smooth_tool_advanced = true;
+		tc.smooth_tool_angle_curve.curve = AnimationCurve.Linear(0, 0, 0.2f, 1);
+		tc.smooth_terrain(c, 1);
+		Assert.InRange(heights(c)[4, 24], 0.36f, 0.4f);
+		Assert.Equal(0.8f, heights(c)[24, 4]);
 	}
 
 	// Job 6

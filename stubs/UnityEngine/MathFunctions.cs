@@ -21,7 +21,11 @@ public static class Mathf {
 	public static int RoundToInt(float f) => (int)Math.Round(f);
 	public static int FloorToInt(float f) => (int)Math.Floor(f);
 	public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
+	public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
 	public static float Clamp01(float v) => Clamp(v, 0, 1);
+	public static float Max(float a, float b) => Math.Max(a, b);
+	public static int Max(int a, int b) => Math.Max(a, b);
+	public static float Min(float a, float b) => Math.Min(a, b);
 	public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 	public static float SmoothStep(float from, float to, float t) {
 		t = Clamp01(t);
