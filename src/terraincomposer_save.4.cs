@@ -577,7 +577,7 @@ while (count_color_range < preimage.precolor_range.color_range.Count) {
 							else {
 							if (current_layer.output == layer_output_enum.splat)
 							{
-							wert = current_layer.splat_output.splat_value.select_value [current_layer.splat_output.splat [preimage.precolor_range.color_range [count_color_range].select_output]];
+							wert = current_layer.splat_output.splat_value.select_value [preimage.precolor_range.color_range [count_color_range].select_output];
 							// Each pixel in the block whose colour matches adds 1/blockArea to the
 							// splat it selects. The weights therefore give the share of each
 							// colour in the neighbourhood.

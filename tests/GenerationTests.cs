@@ -163,11 +163,11 @@ public class GenerationTests
 	[Fact]
 	public void Splat_image_filter_with_edge_blur_blends_the_border_of_two_ranges()
 	{
-		// Red on the left half selects prototype 0, green on the right prototype 1; a 5 x 5 block blurs.
-		terraincomposer_save tc = make();
+		// Red on the left half selects entry 0 (prototype 2), green on the right entry 1 (prototype 3); a 5 x 5 block blurs.
+		terraincomposer_save tc = make(splats: 4);
 		filter_class f = layer(tc, layer_output_enum.splat, condition_type_enum.Image);
 		splat_output_class splat = tc.prelayers[0].layer[0].splat_output;
-		splat.splat.AddRange(new[] { 0, 1 });
+		splat.splat.AddRange(new[] { 2, 3 });
 		entries(splat.splat_value, 2);
 		Texture2D image = new Texture2D(32, 32);
 		for (int y = 0; y < 32; y++) for (int x = 0; x < 32; x++) image.SetPixel(x, y, x < 16 ? new Color(1, 0, 0) : new Color(0, 1, 0));
@@ -180,10 +180,10 @@ public class GenerationTests
 		for (int r = 0; r < 2; r++) f.preimage.precolor_range.color_range.Add(new color_range_class { color_start = r == 0 ? new Color(1, 0, 0) : new Color(0, 1, 0), select_output = r });
 		entries(f.preimage.precolor_range.color_range_value, 2);
 		generate(tc);
-		Assert.Equal(new float[] { 1, 0 }, weights(tc, 8, 10));
-		Assert.Equal(new float[] { 0.6f, 0.4f }, weights(tc, 15, 10), new Close());
-		Assert.Equal(new float[] { 0.4f, 0.6f }, weights(tc, 16, 10), new Close());
-		Assert.Equal(new float[] { 0, 1 }, weights(tc, 24, 10));
+		Assert.Equal(new float[] { 0, 0, 1, 0 }, weights(tc, 8, 10));
+		Assert.Equal(new float[] { 0, 0, 0.6f, 0.4f }, weights(tc, 15, 10), new Close());
+		Assert.Equal(new float[] { 0, 0, 0.4f, 0.6f }, weights(tc, 16, 10), new Close());
+		Assert.Equal(new float[] { 0, 0, 0, 1 }, weights(tc, 24, 10));
 	}
 
 	[Fact]
