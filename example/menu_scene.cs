@@ -37,7 +37,6 @@ public static class menu_scene
 		for (int i = 0; i < 5; i++) GameManager.levelStars[i] = 1;
 		GameManager.levelStars2[9] = 1;
 		menu = new GameObject("Menu").AddComponent<MenuCreator>();
-		menu.pagecount = 9; // the last of the ten pages, as the scene would set it
 		menu.Start();
 		frames(3);
 		string origins = "";

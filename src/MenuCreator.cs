@@ -11,7 +11,7 @@ public class MenuCreator : MonoBehaviour
 {
 	public bool ready = true;
 	public int page;
-	public int pagecount = 1;
+	public int pagecount = 9;
 	public GameObject bt_droite;
 	public GameObject bt_gauche;
 	public virtual void  Start ()

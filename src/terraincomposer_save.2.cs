@@ -134,8 +134,9 @@ public virtual void terrain_reset_splat (terrain_class preterrain1)
 	
 	public virtual void terrain_reset_grass (terrain_class preterrain1, bool all)
 	{
-		// The zero-filled array is sized from the passed terrain, even when all is true.
-		int[,] detail_data = new int[preterrain1.terrain.terrainData.detailResolution, preterrain1.terrain.terrainData.detailResolution]; 
+		// The zero-filled array is sized from the passed terrain, even when all is true; an entry
+		// without a Terrain starts it empty, and the loop below sizes it per tile.
+		int[,] detail_data = preterrain1.terrain ? new int[preterrain1.terrain.terrainData.detailResolution, preterrain1.terrain.terrainData.detailResolution] : new int[0, 0]; 
 		int i; 
 		
 		if (all == false)

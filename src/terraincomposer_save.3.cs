@@ -54,7 +54,7 @@ public partial class terraincomposer_save : MonoBehaviour
             while (prelayer3.counter_y >= (prelayer3.y - generate_speed * prelayer.prearea.step.y))
             {
                 generate_call_time = Time.realtimeSinceStartup;
-                float row_y = prelayer3.y;
+                float row_y = prelayer3.counter_y;
                 // Dropping below yMin means the whole area is done.
                 if (prelayer3.counter_y < prelayer3.prearea.area.yMin)
                 {

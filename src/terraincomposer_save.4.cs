@@ -219,12 +219,12 @@ float h_flip_direction_y=1;
 
 if (raw.flip_x == true) {
 	h_flip_direction_x=-1;
-	// When flipped, the coordinate is mirrored as resolution - x, so no valid index is lost.
-	h_flip_x=raw_files[raw.file_index[raw.raw_number]].resolution.x;
+	// When flipped, the coordinate is mirrored as resolution - 1 - x, so no valid index is lost.
+	h_flip_x=raw_files[raw.file_index[raw.raw_number]].resolution.x-1;
 }
 if (raw.flip_y == true) {
 	h_flip_direction_y=-1;
-	h_flip_y=raw_files[raw.file_index[raw.raw_number]].resolution.y;
+	h_flip_y=raw_files[raw.file_index[raw.raw_number]].resolution.y-1;
 }
 
 float h21;
@@ -385,8 +385,7 @@ if (preimage.image [preimage.image_number] == null) {
 if (preimage.flip_x == true) {
 	
 h_flip_direction_x=-1;
-// Image flips mirror with width-1, so they map 0 to the last pixel; raw flips use the full
-// resolution.
+// Image flips mirror with width-1, so they map 0 to the last pixel, as raw flips do.
 h_flip_x=preimage.image[preimage.image_number].width-1;
 }
 if (preimage.flip_y == true) {
@@ -486,7 +485,7 @@ if (preimage.precolor_range.color_range[count_color_range].color_start == h && p
 preimage.output_pos = wert;
 preimage.output = true;
 }
-else if (preimage.precolor_range.color_range[count_color_range].invert == true) {
+else if (preimage.precolor_range.color_range[count_color_range].color_start != h && preimage.precolor_range.color_range[count_color_range].invert == true) {
 preimage.output_pos = wert;
 preimage.output = true;
 }
@@ -515,6 +514,7 @@ preimage.output=true;
 else {
 preimage.output_pos = wert;
 preimage.output_alpha = calc_color_pos (h,color_start,color_end);
+preimage.output=true;
 }
 }
 count_color_range=count_color_range+1;

@@ -574,7 +574,7 @@ public partial class terraincomposer_save : MonoBehaviour {
                         if (unload_texture) {
                             if (current_subfilter.preimage.image.Count > 0) {
                                 for (int count_texture = 0; count_texture < current_subfilter.preimage.image.Count; count_texture++) {
-                                    if (current_subfilter.preimage.image != null) Resources.UnloadAsset(current_subfilter.preimage.image[count_texture]);
+                                    if (current_subfilter.preimage.image[count_texture]) Resources.UnloadAsset(current_subfilter.preimage.image[count_texture]);
                                 }
                             }
                         }

@@ -181,17 +181,15 @@ public partial class terraincomposer_save : MonoBehaviour {
 		}
 		}
 	/// <summary>
-	/// Entries with no prefab are skipped, but the new list is still indexed by the source index
-	/// tre, so a skipped entry before a kept one shifts the indices and the write goes out of
-	/// range.
+	/// Entries with no prefab are skipped; each kept entry is written to the prototype just added.
 	/// </summary>
 	public virtual void set_terrain_trees(terrain_class preterrain1){
 		List<TreePrototype> newTreePrototypes = new List<TreePrototype>();;
         for(int tre = 0 ; tre<preterrain1.treePrototypes.Count ; tre++){
         if(preterrain1.treePrototypes[tre].prefab!=null){ 
       	newTreePrototypes.Add(new TreePrototype());
-        newTreePrototypes[tre].prefab = preterrain1.treePrototypes[tre].prefab;
-        newTreePrototypes[tre].bendFactor = preterrain1.treePrototypes[tre].bendFactor;
+        newTreePrototypes[newTreePrototypes.Count-1].prefab = preterrain1.treePrototypes[tre].prefab;
+        newTreePrototypes[newTreePrototypes.Count-1].bendFactor = preterrain1.treePrototypes[tre].bendFactor;
         }}
        preterrain1.terrain.terrainData.treePrototypes = newTreePrototypes.ToArray();
 		}
@@ -249,7 +247,7 @@ public partial class terraincomposer_save : MonoBehaviour {
 
 	/// <summary>
 	/// Builds DetailPrototypes from the stored list, skipping entries that have neither a mesh nor
-	/// a texture; the list is indexed by de the same way as in set_terrain_trees. For mesh details
+	/// a texture; each kept entry is written to the prototype just added, as in set_terrain_trees. For mesh details
 	/// minWidth and minHeight are written as -1 and the max sizes as stored+1. get_terrain_details
 	/// and the sync check both subtract 1 back, so the two must change together.
 	/// </summary>
@@ -259,25 +257,25 @@ public partial class terraincomposer_save : MonoBehaviour {
         if(preterrain1.detailPrototypes[de].prototype!=null||preterrain1.detailPrototypes[de].prototypeTexture!=null){ 
       	newDetailPrototypes.Add(new DetailPrototype());
         //RenderMode
-		newDetailPrototypes[de].renderMode = preterrain1.detailPrototypes[de].renderMode;
+		newDetailPrototypes[newDetailPrototypes.Count-1].renderMode = preterrain1.detailPrototypes[de].renderMode;
 		if(preterrain1.detailPrototypes[de].usePrototypeMesh){
-            newDetailPrototypes[de].usePrototypeMesh = true;
-            newDetailPrototypes[de].prototype = preterrain1.detailPrototypes[de].prototype;
-            newDetailPrototypes[de].minWidth = -1;
-            newDetailPrototypes[de].maxWidth = preterrain1.detailPrototypes[de].maxWidth+1;
-            newDetailPrototypes[de].minHeight = -1;
-            newDetailPrototypes[de].maxHeight = preterrain1.detailPrototypes[de].maxHeight+1;
+            newDetailPrototypes[newDetailPrototypes.Count-1].usePrototypeMesh = true;
+            newDetailPrototypes[newDetailPrototypes.Count-1].prototype = preterrain1.detailPrototypes[de].prototype;
+            newDetailPrototypes[newDetailPrototypes.Count-1].minWidth = -1;
+            newDetailPrototypes[newDetailPrototypes.Count-1].maxWidth = preterrain1.detailPrototypes[de].maxWidth+1;
+            newDetailPrototypes[newDetailPrototypes.Count-1].minHeight = -1;
+            newDetailPrototypes[newDetailPrototypes.Count-1].maxHeight = preterrain1.detailPrototypes[de].maxHeight+1;
 		}else{
-           newDetailPrototypes[de].prototypeTexture = preterrain1.detailPrototypes[de].prototypeTexture; 
-           newDetailPrototypes[de].minWidth = preterrain1.detailPrototypes[de].minWidth;
-           newDetailPrototypes[de].maxWidth = preterrain1.detailPrototypes[de].maxWidth;
-           newDetailPrototypes[de].minHeight = preterrain1.detailPrototypes[de].minHeight;
-           newDetailPrototypes[de].maxHeight = preterrain1.detailPrototypes[de].maxHeight;
+           newDetailPrototypes[newDetailPrototypes.Count-1].prototypeTexture = preterrain1.detailPrototypes[de].prototypeTexture; 
+           newDetailPrototypes[newDetailPrototypes.Count-1].minWidth = preterrain1.detailPrototypes[de].minWidth;
+           newDetailPrototypes[newDetailPrototypes.Count-1].maxWidth = preterrain1.detailPrototypes[de].maxWidth;
+           newDetailPrototypes[newDetailPrototypes.Count-1].minHeight = preterrain1.detailPrototypes[de].minHeight;
+           newDetailPrototypes[newDetailPrototypes.Count-1].maxHeight = preterrain1.detailPrototypes[de].maxHeight;
 		}
-        newDetailPrototypes[de].noiseSpread = preterrain1.detailPrototypes[de].noiseSpread;
-		newDetailPrototypes[de].healthyColor = preterrain1.detailPrototypes[de].healthyColor;
-		newDetailPrototypes[de].dryColor = preterrain1.detailPrototypes[de].dryColor;
-        newDetailPrototypes[de].bendFactor = preterrain1.detailPrototypes[de].bendFactor;
+        newDetailPrototypes[newDetailPrototypes.Count-1].noiseSpread = preterrain1.detailPrototypes[de].noiseSpread;
+		newDetailPrototypes[newDetailPrototypes.Count-1].healthyColor = preterrain1.detailPrototypes[de].healthyColor;
+		newDetailPrototypes[newDetailPrototypes.Count-1].dryColor = preterrain1.detailPrototypes[de].dryColor;
+        newDetailPrototypes[newDetailPrototypes.Count-1].bendFactor = preterrain1.detailPrototypes[de].bendFactor;
         }}
        preterrain1.terrain.terrainData.detailPrototypes = newDetailPrototypes.ToArray();
        // The values just written are unscaled, so detail_scale goes back to 1.
@@ -321,14 +319,14 @@ public partial class terraincomposer_save : MonoBehaviour {
 
     public virtual void get_terrain_details(terrain_class preterrain1)
     {
-        // Brings the stored list to the terrain's length one step at a time. RemoveAt(de) shortens
-        // the list while de moves forward, so a list that starts more than one entry longer still
-        // has extra entries left at its end.
+        // Brings the stored list to the terrain's length: one entry is added a step while it is
+        // shorter, and the extra entries at its end are removed at once while it is longer.
         for (int de = 0 ; de < preterrain1.terrain.terrainData.detailPrototypes.Length ; de++){
         if(preterrain1.detailPrototypes.Count<preterrain1.terrain.terrainData.detailPrototypes.Length) preterrain1.detailPrototypes.Add(new detailPrototype_class());
-			else if(preterrain1.detailPrototypes.Count>preterrain1.terrain.terrainData.detailPrototypes.Length)preterrain1.detailPrototypes.RemoveAt(de);
-            // The usePrototypeMesh flag is read from the stored entry, not from terrainData; a
-            // newly added entry takes its default value.
+			else if(preterrain1.detailPrototypes.Count>preterrain1.terrain.terrainData.detailPrototypes.Length)preterrain1.detailPrototypes.RemoveRange(preterrain1.terrain.terrainData.detailPrototypes.Length, preterrain1.detailPrototypes.Count-preterrain1.terrain.terrainData.detailPrototypes.Length);
+            // The usePrototypeMesh flag is read from terrainData, so a new or moved entry takes
+            // the terrain's.
+            preterrain1.detailPrototypes[de].usePrototypeMesh = preterrain1.terrain.terrainData.detailPrototypes[de].usePrototypeMesh;
             if(preterrain1.detailPrototypes[de].usePrototypeMesh){
             preterrain1.detailPrototypes[de].prototype = preterrain1.terrain.terrainData.detailPrototypes[de].prototype;
             preterrain1.detailPrototypes[de].minWidth = preterrain1.terrain.terrainData.detailPrototypes[de].minWidth;
@@ -581,13 +579,11 @@ public partial class terraincomposer_save : MonoBehaviour {
 	DestroyImmediate(resultingObject);
 	
 	if(copy_filter){
-		// This loop walks prelayer1.layer by position, while the new prelayer only holds the
-		// description's layers; the positions of the two match only when the description lists
-		// layers 0..n-1 in order and has at least as many entries as prelayer1.
-		for(int p=0;p<prelayer1.layer.Count;p++){
-		prelayer.layer[p].prefilter=copy_prefilter(prelayer1.layer[p].prefilter);
-			for(int t=0;t<prelayer1.layer[p].tree_output.tree.Count;t++){
-		    prelayer.layer[p].tree_output.tree[t].prefilter=copy_prefilter(prelayer1.layer[p].tree_output.tree[t].prefilter);
+		// Layer p of the new prelayer is the copy of the description's p-th layer of prelayer1.
+		for(int p=0;p<prelayer.layer.Count;p++){
+		prelayer.layer[p].prefilter=copy_prefilter(prelayer1.layer[prelayer1.predescription.description[description_number].layer_index[p]].prefilter);
+			for(int t=0;t<prelayer1.layer[prelayer1.predescription.description[description_number].layer_index[p]].tree_output.tree.Count;t++){
+		    prelayer.layer[p].tree_output.tree[t].prefilter=copy_prefilter(prelayer1.layer[prelayer1.predescription.description[description_number].layer_index[p]].tree_output.tree[t].prefilter);
 			}
 		}
 	}
@@ -673,9 +669,8 @@ public partial class terraincomposer_save : MonoBehaviour {
 		script3.prelayers.Add(copy_prelayer(prelayers[prelayers[prelayer_number].layer[layer_number].object_output.@object[o].prelayer_index], false));
 		script3.prelayers[prelayer_number_save].layer[layer_number_save].object_output.@object[o].prelayer_index = script3.prelayers.Count-1;
 		for(int l=0;l<prelayers[prelayers[prelayer_number].layer[layer_number].object_output.@object[o].prelayer_index].layer.Count;l++){
-		// The recursion saves into prelayer_number_save+1, not into the slot just appended, so the
-		// saved indices line up only when that next slot is the one copy_prelayer just added.
-		save_loop_layer(prelayers[prelayer_number].layer[layer_number].object_output.@object[o].prelayer_index, l, prelayer_number_save+1, l, script3);
+		// The recursion saves into the slot just appended, which the saved object points at.
+		save_loop_layer(prelayers[prelayer_number].layer[layer_number].object_output.@object[o].prelayer_index, l, script3.prelayers[prelayer_number_save].layer[layer_number_save].object_output.@object[o].prelayer_index, l, script3);
 		}
 		}
 		}

@@ -75,9 +75,8 @@ public partial class terraincomposer_save : MonoBehaviour
 
         if (save)
         {
-            // The texture is resized to resolution, but pixels holds only preview_resolution
-            // squared entries, so SetPixels needs the two sizes to match when saving.
-            if (preview_resolution != heightmap_tool.output_texture.width) heightmap_tool.output_texture.Resize(resolution, resolution);
+            // pixels holds preview_resolution squared entries, so the texture takes that size.
+            if (preview_resolution != heightmap_tool.output_texture.width) heightmap_tool.output_texture.Resize(preview_resolution, preview_resolution);
 
 
             heightmap_tool.output_texture.SetPixels(pixels);
@@ -455,7 +454,9 @@ public partial class terraincomposer_save : MonoBehaviour
 
         for (int i2 = 0; i2 < number; i2++)
         {
-            float heightoffset = terrains[0].terrain.SampleHeight(t.position);
+            // The terrain under the cursor (the first where there is none), and its world height.
+            Terrain terrain1 = terrains[Mathf.Max(find_terrain_by_position(t.position), 0)].terrain;
+            float heightoffset = terrain1.SampleHeight(t.position) + terrain1.transform.position.y;
 
             t.position = new Vector3(t.position.x, heightoffset, t.position.z);
 
@@ -474,7 +475,7 @@ public partial class terraincomposer_save : MonoBehaviour
 
   /// <summary>
   /// Scales each alphamap cell so its layer weights add up to 1, e.g. weights 0.2 and 0.6 become
-  /// 0.25 and 0.75. A cell whose weights are all zero gives NaN.
+  /// 0.25 and 0.75. A cell whose weights are all zero stays as it is.
   /// </summary>
   public virtual void normalize_splat(terrain_class preterrain1)
   {
@@ -484,13 +485,13 @@ public partial class terraincomposer_save : MonoBehaviour
      float total;
 
      // Normalize all splatmap values correctly
-     for (int i = 0; i < preterrain1.splatmap_resolution; i++)
+     for (int i = 0; i < preterrain1.terrain.terrainData.alphamapResolution; i++)
      {
-        for (int i2 = 0; i2 < preterrain1.splatmap_resolution; i2++)
+        for (int i2 = 0; i2 < preterrain1.terrain.terrainData.alphamapResolution; i2++)
         {
             total = 0;
             for (int i3 = 0; i3 < length; i3++) total = total + preterrain1.map[i2, i, i3];
-            for (int i3 = 0; i3 < length; i3++) preterrain1.map[i2, i, i3] = preterrain1.map[i2, i, i3] / total;
+            if (total > 0) for (int i3 = 0; i3 < length; i3++) preterrain1.map[i2, i, i3] = preterrain1.map[i2, i, i3] / total;
         }
      }
 

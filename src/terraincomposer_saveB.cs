@@ -52,12 +52,12 @@ public partial class terraincomposer_save : MonoBehaviour
 				continue;
 			}
 			// Object outputs that own a prelayer get a copy of it, and each of its layers is then
-			// loaded recursively, so nested prelayers are copied too.
+			// loaded recursively into that copy, so nested prelayers are copied too.
 			prelayers.Add(copy_prelayer(script3.prelayers[script3.prelayers[prelayer_number_load].layer[layer_number_load].object_output.@object[m].prelayer_index], false));
 			prelayers[prelayer_number].layer[layer_number].object_output.@object[m].prelayer_index = prelayers.Count - 1;
 			for (int n = 0; n < script3.prelayers[script3.prelayers[prelayer_number_load].layer[layer_number_load].object_output.@object[m].prelayer_index].layer.Count; ++n)
 			{
-				load_loop_layer(prelayers.Count - 1, n, script3.prelayers[prelayer_number_load].layer[layer_number_load].object_output.@object[m].prelayer_index, n, script3);
+				load_loop_layer(prelayers[prelayer_number].layer[layer_number].object_output.@object[m].prelayer_index, n, script3.prelayers[prelayer_number_load].layer[layer_number_load].object_output.@object[m].prelayer_index, n, script3);
 			}
 		}
 	}

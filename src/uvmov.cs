@@ -13,7 +13,7 @@ public class uvmov : MonoBehaviour
 	// type multiplies the rate, so the default of 0 keeps the texture still.
 	uvOffset -= (uvAnimationRate * Time.deltaTime * type);
 	if (renderer.enabled) {
-		renderer.material.mainTextureOffset = new Vector2(1.0f, uvOffset.x);
+		renderer.material.mainTextureOffset = uvOffset;
 	}
 }
 

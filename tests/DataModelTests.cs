@@ -202,6 +202,10 @@ public class DataModelTests
 		prelayer_class group = tc.copy_layergroup(p0, 1, false);
 		Assert.Single(group.layer);
 		Assert.NotSame(p0.layer[1], group.layer[0]);
+		filters = tc.filter.Count;
+		group = tc.copy_layergroup(p0, 1, true); // with copies of its layer's filter and tree filter
+		Assert.Single(group.layer);
+		Assert.Equal((filters + 2, filters), (tc.filter.Count, group.layer[0].prefilter.filter_index[0]));
 	}
 
 	// Job 5
@@ -212,29 +216,36 @@ public class DataModelTests
 		F(l.prefilter, 0).strength = 0.25f;
 		sub(F(l.prefilter, 0)).strength = 0.5f;
 		F(tree(l).prefilter, 0).type = condition_type_enum.Random;
+		// Two objects open prelayers 1 and 3; the first layer of prelayer 1 opens prelayer 2.
 		child(l);
+		child(layer(tc.prelayers[1], layer_output_enum.@object));
+		F(layer(tc.prelayers[2], layer_output_enum.color, 0, true).prefilter, 0).strength = 0.1f;
 		F(layer(tc.prelayers[1], layer_output_enum.heightmap, 0, true).prefilter, 0).strength = 0.75f;
+		child(l);
+		F(layer(tc.prelayers[3], layer_output_enum.color, 0, true).prefilter, 0).strength = 0.6f;
 
 		save_template preset = new GameObject("Preset").AddComponent<save_template>();
 		preset.prelayers.Add(tc.copy_prelayer(p0, false));
 		tc.save_loop_layer(0, 0, 0, 0, preset);
-		Assert.Equal((3, 1, 2), (preset.filters.Count, preset.subfilters.Count, preset.prelayers.Count));
+		Assert.Equal((5, 1, 4), (preset.filters.Count, preset.subfilters.Count, preset.prelayers.Count));
 		layer_class saved = preset.prelayers[0].layer[0];
-		Assert.Equal((0, 1, 1), (saved.prefilter.filter_index[0], saved.tree_output.tree[0].prefilter.filter_index[0], saved.object_output.@object[0].prelayer_index));
-		Assert.Equal(2, preset.prelayers[1].layer[0].prefilter.filter_index[0]);
+		Assert.Equal((0, 1, 1, 3), (saved.prefilter.filter_index[0], saved.tree_output.tree[0].prefilter.filter_index[0], saved.object_output.@object[0].prelayer_index, saved.object_output.@object[1].prelayer_index));
+		Assert.Equal((2, 3, 4), (preset.prelayers[2].layer[0].prefilter.filter_index[0], preset.prelayers[1].layer[1].prefilter.filter_index[0], preset.prelayers[3].layer[0].prefilter.filter_index[0]));
 
 		terraincomposer_save tc2 = new GameObject("Composer2").AddComponent<terraincomposer_save>();
 		tc2.prelayers.Add(tc2.copy_prelayer(preset.prelayers[0], false));
 		tc2.load_loop_layer(0, 0, 0, 0, preset);
 		layer_class loaded = tc2.prelayers[0].layer[0];
 		filter_class f = tc2.filter[loaded.prefilter.filter_index[0]];
-		Assert.Equal((3, 1, 2), (tc2.filter.Count, tc2.subfilter.Count, tc2.prelayers.Count));
+		Assert.Equal((5, 1, 4), (tc2.filter.Count, tc2.subfilter.Count, tc2.prelayers.Count));
 		Assert.NotSame(preset.filters[0], f);
 		Assert.Equal(0.25f, f.strength);
 		Assert.Equal(0.5f, tc2.subfilter[f.presubfilter.subfilter_index[0]].strength);
 		Assert.Equal(condition_type_enum.Random, tc2.filter[loaded.tree_output.tree[0].prefilter.filter_index[0]].type);
-		Assert.Equal(1, loaded.object_output.@object[0].prelayer_index);
-		Assert.Equal(0.75f, tc2.filter[tc2.prelayers[1].layer[0].prefilter.filter_index[0]].strength);
+		Assert.Equal((1, 3), (loaded.object_output.@object[0].prelayer_index, loaded.object_output.@object[1].prelayer_index));
+		Assert.Equal(2, tc2.prelayers[1].layer[0].object_output.@object[0].prelayer_index);
+		Assert.Equal((0.1f, 0.75f, 0.6f), (tc2.filter[tc2.prelayers[2].layer[0].prefilter.filter_index[0]].strength,
+			tc2.filter[tc2.prelayers[1].layer[1].prefilter.filter_index[0]].strength, tc2.filter[tc2.prelayers[3].layer[0].prefilter.filter_index[0]].strength));
 	}
 
 	// Job 6

@@ -24,7 +24,6 @@ public class GameScriptsTests : IDisposable
 		new GameObject("gauche").transform.parent = cam.transform;
 		new GameObject("droite").transform.parent = cam.transform;
 		var m = new GameObject("Menu").AddComponent<MenuCreator>();
-		m.pagecount = 9;
 		m.Start();
 		return m;
 	}
@@ -103,6 +102,12 @@ public class GameScriptsTests : IDisposable
 		Assert.Equal(10, m.transform.position.y, 2);
 		Assert.True(m.ready);
 		Assert.True(m.bt_gauche.activeSelf);
+		// past the second page too: pages run to 9
+		swipe(m, EasyTouch.SwipeType.Left);
+		frames(10);
+		Assert.Equal(2, m.page);
+		Assert.Equal(176, m.transform.position.x, 2);
+		Assert.True(m.bt_droite.activeSelf);
 	}
 
 	[Fact]
@@ -208,7 +213,7 @@ public class GameScriptsTests : IDisposable
 	}
 
 	[Fact]
-	public void Uvmov_scrolls_by_rate_time_and_type_and_shows_x_as_the_offset_v()
+	public void Uvmov_scrolls_by_rate_time_and_type_and_shows_the_offset_on_the_texture()
 	{
 		var water = new GameObject("water").AddComponent<uvmov>();
 		water.gameObject.AddComponent<Renderer>();
@@ -217,7 +222,7 @@ public class GameScriptsTests : IDisposable
 		frames(1);
 		water.LateUpdate();
 		Assert.Equal(new Vector2(-0.1f, -0.2f), water.uvOffset);
-		Assert.Equal(new Vector2(1, -0.1f), water.renderer.material.mainTextureOffset);
+		Assert.Equal(new Vector2(-0.1f, -0.2f), water.renderer.material.mainTextureOffset);
 		water.type = 0;
 		frames(1);
 		water.LateUpdate();

@@ -81,6 +81,23 @@ public class GenerationTests
 		return frames;
 	}
 
+	// A splat layer with entries for the two prototypes and an Image filter in select mode on red (left
+	// half) and green (right half); returns the filter.
+	static filter_class halves(terraincomposer_save tc, int left, int right)
+	{
+		filter_class f = layer(tc, layer_output_enum.splat, condition_type_enum.Image);
+		splat_output_class splat = tc.prelayers[0].layer[0].splat_output;
+		splat.splat.AddRange(new[] { left, right });
+		entries(splat.splat_value, 2);
+		Texture2D image = new Texture2D(32, 32);
+		for (int y = 0; y < 32; y++) for (int x = 0; x < 32; x++) image.SetPixel(x, y, x < 16 ? new Color(1, 0, 0) : new Color(0, 1, 0));
+		f.preimage.image[0] = image;
+		f.preimage.image_auto_scale = false;
+		f.preimage.conversion_step = new Vector2(64f / 31, 64f / 31);
+		f.preimage.select_mode = select_mode_enum.select;
+		return f;
+	}
+
 	static float[,] heights_of(terraincomposer_save tc, int t) => tc.terrains[t].terrain.terrainData.GetHeights(0, 0, 33, 33);
 	static float[] weights(terraincomposer_save tc, int x, int y, int t = 0) => tc.terrains[t].terrain.terrainData.GetAlphamaps(x, y, 1, 1).Cast<float>().ToArray();
 
@@ -123,6 +140,11 @@ public class GenerationTests
 		layer(tc, layer_output_enum.splat, condition_type_enum.Height);
 		tc.prelayers[0].layer[0].splat_output.splat.AddRange(new[] { 1, 2 });
 		entries(tc.prelayers[0].layer[0].splat_output.splat_value, 2);
+		// A frame of 41 rows from the top (y 128 to 48) marks the tiles that its last row crosses.
+		tc.generate_speed = 40;
+		tc.generate_begin();
+		tc.Update();
+		Assert.Equal((true, false), (tc.terrains[0].on_row, tc.terrains[2].on_row));
 		generate(tc);
 		for (int t = 0; t < 4; t++) Assert.Equal(t == 3 ? new float[] { 0, 0, 1 } : new float[] { 0, 1, 0 }, weights(tc, 10, 20, t));
 	}
@@ -165,16 +187,7 @@ public class GenerationTests
 	{
 		// Red on the left half selects entry 0 (prototype 2), green on the right entry 1 (prototype 3); a 5 x 5 block blurs.
 		terraincomposer_save tc = make(splats: 4);
-		filter_class f = layer(tc, layer_output_enum.splat, condition_type_enum.Image);
-		splat_output_class splat = tc.prelayers[0].layer[0].splat_output;
-		splat.splat.AddRange(new[] { 2, 3 });
-		entries(splat.splat_value, 2);
-		Texture2D image = new Texture2D(32, 32);
-		for (int y = 0; y < 32; y++) for (int x = 0; x < 32; x++) image.SetPixel(x, y, x < 16 ? new Color(1, 0, 0) : new Color(0, 1, 0));
-		f.preimage.image[0] = image;
-		f.preimage.image_auto_scale = false;
-		f.preimage.conversion_step = new Vector2(64f / 31, 64f / 31);
-		f.preimage.select_mode = select_mode_enum.select;
+		filter_class f = halves(tc, 2, 3);
 		f.preimage.edge_blur = true;
 		f.preimage.edge_blur_radius = 2;
 		for (int r = 0; r < 2; r++) f.preimage.precolor_range.color_range.Add(new color_range_class { color_start = r == 0 ? new Color(1, 0, 0) : new Color(0, 1, 0), select_output = r });
@@ -184,6 +197,19 @@ public class GenerationTests
 		Assert.Equal(new float[] { 0, 0, 0.6f, 0.4f }, weights(tc, 15, 10), new Close());
 		Assert.Equal(new float[] { 0, 0, 0.4f, 0.6f }, weights(tc, 16, 10), new Close());
 		Assert.Equal(new float[] { 0, 0, 0, 1 }, weights(tc, 24, 10));
+	}
+
+	[Fact]
+	public void Splat_image_filter_with_an_inverted_range_selects_every_other_colour()
+	{
+		// Red on the left half, green on the right: the inverted red range selects entry 1 (prototype 1) off red.
+		terraincomposer_save tc = make();
+		filter_class f = halves(tc, 0, 1);
+		f.preimage.precolor_range.color_range.Add(new color_range_class { color_start = new Color(1, 0, 0), color_end = new Color(1, 0, 0), invert = true, select_output = 1 });
+		entries(f.preimage.precolor_range.color_range_value, 1);
+		generate(tc);
+		Assert.Equal(new float[] { 1, 0 }, weights(tc, 8, 10));
+		Assert.Equal(new float[] { 0, 1 }, weights(tc, 24, 10));
 	}
 
 	[Fact]
@@ -352,6 +378,10 @@ public class GenerationTests
 		var cases = new (condition_type_enum type, Action<terraincomposer_save, filter_class> set, float expect)[] {
 			(condition_type_enum.Height, (tc, f) => {}, 20 / 64f),
 			(condition_type_enum.Image, (tc, f) => { f.preimage.image[0] = image; f.preimage.image_auto_scale = false; f.preimage.conversion_step = new Vector2(2, 2); }, 0.7f),
+			// An inverted one-colour range gives its output to every colour but its own.
+			(condition_type_enum.Image, (tc, f) => { f.preimage.image[0] = image; f.preimage.image_auto_scale = false; f.preimage.conversion_step = new Vector2(2, 2);
+				f.preimage.precolor_range.color_range.Add(new color_range_class { color_start = new Color(0.7f, 0, 0), one_color = true, invert = true });
+				entries(f.preimage.precolor_range.color_range_value, 1); }, 0),
 			(condition_type_enum.Always, (tc, f) => f.curve_position = 0.35f, 0.35f),
 			// The ramp's angle by the default smooth_angle: its corners a sample either side, atan(rise / run) / 90.
 			(condition_type_enum.Steepness, (tc, f) => {}, Mathf.Atan(Mathf.Round(40f / 64 * 101) / 101 / (64f / 33 * 3)) * Mathf.Rad2Deg / 90),

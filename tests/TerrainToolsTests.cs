@@ -176,6 +176,23 @@ public class TerrainToolsTests
 		Assert.Equal((pine, stone), (td2.treePrototypes[0].prefab, td2.detailPrototypes[1].prototype));
 		Assert.True(e2.tree_synchronous && e2.detail_synchronous);
 		Assert.Equal(new Color(.5f, 1, .5f), e2.color_terrain);
+
+		// An entry without a prefab, or without a mesh and a texture, is left out; the ones after it still go.
+		e.treePrototypes.Insert(0, new treePrototype_class());
+		e.detailPrototypes.Insert(0, new detailPrototype_class());
+		tc.set_terrain_trees(e);
+		tc.set_terrain_details(e);
+		Assert.Equal(new[] { pine, oak }, td.treePrototypes.Select(p => p.prefab));
+		Assert.Equal((2, rock, stone), (td.detailPrototypes.Length, td.detailPrototypes[0].prototypeTexture, td.detailPrototypes[1].prototype));
+		// Read into a new entry, a mesh detail comes back as one; a list three times the terrain's is cut to it.
+		e2.detailPrototypes.Clear();
+		tc.get_terrain_details(e2);
+		Assert.Equal((true, stone, td2.detailPrototypes[1].maxWidth - 1), (e2.detailPrototypes[1].usePrototypeMesh, e2.detailPrototypes[1].prototype, e2.detailPrototypes[1].maxWidth));
+		e2.detailPrototypes.Add(new detailPrototype_class());
+		td2.detailPrototypes = new[] { td2.detailPrototypes[0] };
+		tc.get_terrain_details(e2);
+		tc.check_synchronous_terrain_detail(e2);
+		Assert.Equal((1, true), (e2.detailPrototypes.Count, e2.detail_synchronous));
 	}
 
 	// Job 3
@@ -217,6 +234,10 @@ public class TerrainToolsTests
 		td2.SetDetailLayer(0, 0, 0, new int[,] { { 7 } });
 		tc.terrain_reset_grass(e, false);
 		Assert.Equal((0, 7), (td.GetDetailLayer(0, 0, 1, 1, 0)[0, 0], td2.GetDetailLayer(0, 0, 1, 1, 0)[0, 0]));
+		// Passed an entry without a Terrain: alone nothing happens, with all every tile is still reset.
+		tc.terrain_reset_grass(new terrain_class(), false);
+		tc.terrain_reset_grass(new terrain_class(), true);
+		Assert.Equal(0, td2.GetDetailLayer(0, 0, 1, 1, 0)[0, 0]);
 
 		// Placed counts of tree layers, outputs, and the tree/grass map checks.
 		tc.prelayer = new prelayer_class(0, 0);
@@ -323,6 +344,9 @@ public class TerrainToolsTests
 		Color[] preview = tool.preview_texture.GetPixels();
 		Assert.All(preview, p => Assert.True(p.r == p.g && p.g == p.b && p.r >= 0 && p.r <= 1));
 		Assert.True(preview.Select(p => p.r).Distinct().Count() > 8);
+		tc.create_perlin(8, 32, export_mode_enum.Image, true);
+		Assert.Equal(preview, tool.output_texture.GetPixels());
+		tool.output_texture = new Texture2D(32, 32); // saved at the 8 x 8 made
 		tc.create_perlin(8, 32, export_mode_enum.Image, true);
 		Assert.Equal(preview, tool.output_texture.GetPixels());
 
@@ -445,6 +469,11 @@ public class TerrainToolsTests
 		tc.get_terrain_settings(a, "(res)");
 		tc.normalize_splat(a);
 		Assert.Equal(0.25f, td.GetAlphamaps(5, 6, 1, 1)[0, 0, 0], 5);
+		Assert.Equal(0.75f, td.GetAlphamaps(15, 15, 1, 1)[0, 0, 1], 5);
+		// The whole alphamap, whatever resolution the entry holds.
+		td.SetAlphamaps(0, 0, map);
+		a.splatmap_resolution = 8;
+		tc.normalize_splat(a);
 		Assert.Equal(0.75f, td.GetAlphamaps(15, 15, 1, 1)[0, 0, 1], 5);
 
 		// A slope rising one unit a unit (45 degrees) measured over 3 samples: atan(2 / (3 * 32 / 33)).
