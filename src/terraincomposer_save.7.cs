@@ -256,26 +256,27 @@ public partial class terraincomposer_save : MonoBehaviour {
         for(int de = 0 ; de<preterrain1.detailPrototypes.Count ; de++){
         if(preterrain1.detailPrototypes[de].prototype!=null||preterrain1.detailPrototypes[de].prototypeTexture!=null){ 
       	newDetailPrototypes.Add(new DetailPrototype());
+      	DetailPrototype newDetailPrototype = newDetailPrototypes[newDetailPrototypes.Count-1];
         //RenderMode
-		newDetailPrototypes[newDetailPrototypes.Count-1].renderMode = preterrain1.detailPrototypes[de].renderMode;
+		newDetailPrototype.renderMode = preterrain1.detailPrototypes[de].renderMode;
 		if(preterrain1.detailPrototypes[de].usePrototypeMesh){
-            newDetailPrototypes[newDetailPrototypes.Count-1].usePrototypeMesh = true;
-            newDetailPrototypes[newDetailPrototypes.Count-1].prototype = preterrain1.detailPrototypes[de].prototype;
-            newDetailPrototypes[newDetailPrototypes.Count-1].minWidth = -1;
-            newDetailPrototypes[newDetailPrototypes.Count-1].maxWidth = preterrain1.detailPrototypes[de].maxWidth+1;
-            newDetailPrototypes[newDetailPrototypes.Count-1].minHeight = -1;
-            newDetailPrototypes[newDetailPrototypes.Count-1].maxHeight = preterrain1.detailPrototypes[de].maxHeight+1;
+            newDetailPrototype.usePrototypeMesh = true;
+            newDetailPrototype.prototype = preterrain1.detailPrototypes[de].prototype;
+            newDetailPrototype.minWidth = -1;
+            newDetailPrototype.maxWidth = preterrain1.detailPrototypes[de].maxWidth+1;
+            newDetailPrototype.minHeight = -1;
+            newDetailPrototype.maxHeight = preterrain1.detailPrototypes[de].maxHeight+1;
 		}else{
-           newDetailPrototypes[newDetailPrototypes.Count-1].prototypeTexture = preterrain1.detailPrototypes[de].prototypeTexture; 
-           newDetailPrototypes[newDetailPrototypes.Count-1].minWidth = preterrain1.detailPrototypes[de].minWidth;
-           newDetailPrototypes[newDetailPrototypes.Count-1].maxWidth = preterrain1.detailPrototypes[de].maxWidth;
-           newDetailPrototypes[newDetailPrototypes.Count-1].minHeight = preterrain1.detailPrototypes[de].minHeight;
-           newDetailPrototypes[newDetailPrototypes.Count-1].maxHeight = preterrain1.detailPrototypes[de].maxHeight;
+           newDetailPrototype.prototypeTexture = preterrain1.detailPrototypes[de].prototypeTexture; 
+           newDetailPrototype.minWidth = preterrain1.detailPrototypes[de].minWidth;
+           newDetailPrototype.maxWidth = preterrain1.detailPrototypes[de].maxWidth;
+           newDetailPrototype.minHeight = preterrain1.detailPrototypes[de].minHeight;
+           newDetailPrototype.maxHeight = preterrain1.detailPrototypes[de].maxHeight;
 		}
-        newDetailPrototypes[newDetailPrototypes.Count-1].noiseSpread = preterrain1.detailPrototypes[de].noiseSpread;
-		newDetailPrototypes[newDetailPrototypes.Count-1].healthyColor = preterrain1.detailPrototypes[de].healthyColor;
-		newDetailPrototypes[newDetailPrototypes.Count-1].dryColor = preterrain1.detailPrototypes[de].dryColor;
-        newDetailPrototypes[newDetailPrototypes.Count-1].bendFactor = preterrain1.detailPrototypes[de].bendFactor;
+        newDetailPrototype.noiseSpread = preterrain1.detailPrototypes[de].noiseSpread;
+		newDetailPrototype.healthyColor = preterrain1.detailPrototypes[de].healthyColor;
+		newDetailPrototype.dryColor = preterrain1.detailPrototypes[de].dryColor;
+        newDetailPrototype.bendFactor = preterrain1.detailPrototypes[de].bendFactor;
         }}
        preterrain1.terrain.terrainData.detailPrototypes = newDetailPrototypes.ToArray();
        // The values just written are unscaled, so detail_scale goes back to 1.
@@ -581,9 +582,10 @@ public partial class terraincomposer_save : MonoBehaviour {
 	if(copy_filter){
 		// Layer p of the new prelayer is the copy of the description's p-th layer of prelayer1.
 		for(int p=0;p<prelayer.layer.Count;p++){
-		prelayer.layer[p].prefilter=copy_prefilter(prelayer1.layer[prelayer1.predescription.description[description_number].layer_index[p]].prefilter);
-			for(int t=0;t<prelayer1.layer[prelayer1.predescription.description[description_number].layer_index[p]].tree_output.tree.Count;t++){
-		    prelayer.layer[p].tree_output.tree[t].prefilter=copy_prefilter(prelayer1.layer[prelayer1.predescription.description[description_number].layer_index[p]].tree_output.tree[t].prefilter);
+		layer_class layer1=prelayer1.layer[prelayer1.predescription.description[description_number].layer_index[p]];
+		prelayer.layer[p].prefilter=copy_prefilter(layer1.prefilter);
+			for(int t=0;t<layer1.tree_output.tree.Count;t++){
+		    prelayer.layer[p].tree_output.tree[t].prefilter=copy_prefilter(layer1.tree_output.tree[t].prefilter);
 			}
 		}
 	}
