@@ -1,4 +1,4 @@
-// Issue 3: the data model of terraincomposer_save and the editing of its layer tree, run on trees built here as the editor builds them.
+// The data model of terraincomposer_save and the editing of its layer tree, run on trees built here as the editor builds them.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -46,7 +46,6 @@ public class DataModelTests
 	subfilter_class S(filter_class f, int i) => tc.subfilter[f.presubfilter.subfilter_index[i]];
 	static List<layer_output_enum> outputs(prelayer_class p) => p.layer.ConvertAll(l => l.output);
 
-	// Job 1
 	[Fact]
 	public void Prelayers_AddSetsAreaAndLevel_EraseMovesTheLastIntoTheSlotAndRepointsItsObject()
 	{
@@ -69,7 +68,6 @@ public class DataModelTests
 		Assert.Equal((1, 0, 2), (tc.prelayers.Count, tc.filter.Count, p0.layer.Count));
 	}
 
-	// Job 2
 	[Fact]
 	public void LayerGroups_NewHeightmapCurves_SwapGroupsSortEraseAndCount()
 	{
@@ -110,7 +108,6 @@ public class DataModelTests
 		Assert.Equal((0, 0, 1), (p0.layer.Count, tc.filter.Count, p0.predescription.description.Count));
 	}
 
-	// Job 3
 	[Fact]
 	public void Filters_MultiTerrainMode_Curves_AndUnlinkedEntriesErasedWithReferencesMoved()
 	{
@@ -155,7 +152,6 @@ public class DataModelTests
 		Assert.Equal((1, 0), (tc.filter.Count, tc.subfilter.Count));
 	}
 
-	// Job 4
 	[Fact]
 	public void Copies_OfLayersGroupsAndPrelayersTakeTheirOwnFiltersAndPrelayers_AndSelectionsAreFound()
 	{
@@ -208,7 +204,6 @@ public class DataModelTests
 		Assert.Equal((filters + 2, filters), (tc.filter.Count, group.layer[0].prefilter.filter_index[0]));
 	}
 
-	// Job 5
 	[Fact]
 	public void Presets_SaveLoopLayerFlattensALayerAndLoadLoopLayerRebuildsIt()
 	{
@@ -248,7 +243,6 @@ public class DataModelTests
 			tc2.filter[tc2.prelayers[1].layer[1].prefilter.filter_index[0]].strength, tc2.filter[tc2.prelayers[3].layer[0].prefilter.filter_index[0]].strength));
 	}
 
-	// Job 6
 	[Fact]
 	public void Database_InfoOnlyCountsLinks_FixSplitsASharedFilterClearsADanglingPrelayerAndErasesUnlinked()
 	{

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Generation (issue 4): each test builds terrains in the stand-in, a layer tree as the editor would,
+// Generation: each test builds terrains in the stand-in, a layer tree as the editor would,
 // presses Generate (generate_begin) and runs frames through the component's Update, then reads the
 // terrains back.
 public class GenerationTests

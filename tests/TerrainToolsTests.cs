@@ -1,4 +1,4 @@
-// Issue 5: the terrain tools of terraincomposer_save, run on terrains and textures built in the stand-in.
+// The terrain tools of terraincomposer_save, run on terrains and textures built in the stand-in.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -44,7 +44,6 @@ public class TerrainToolsTests
 	static SplatPrototype splat(Texture2D t) => new SplatPrototype { texture = t };
 	static float[,] heights(terrain_class e) { int r = e.terrain.terrainData.heightmapResolution; return e.terrain.terrainData.GetHeights(0, 0, r, r); }
 
-	// Job 1
 	[Fact]
 	public void TerrainSettingsTagsResolutionListsAreaAndTerrainList()
 	{
@@ -120,7 +119,6 @@ public class TerrainToolsTests
 		Assert.Equal("Terrain:", tc.terrain_text);
 	}
 
-	// Job 2
 	[Fact]
 	public void PrototypesReadWrittenCopiedSwappedAndChecked()
 	{
@@ -195,7 +193,6 @@ public class TerrainToolsTests
 		Assert.Equal((1, true), (e2.detailPrototypes.Count, e2.detail_synchronous));
 	}
 
-	// Job 3
 	[Fact]
 	public void ResetsOfSplatTreesGrassPlacedOutputsAndMaps()
 	{
@@ -253,7 +250,6 @@ public class TerrainToolsTests
 		Assert.Equal((true, false), (tc.check_treemap(), tc.check_grassmap()));
 	}
 
-	// Job 4
 	[Fact]
 	public void StitchBlendsSeamsWithNeighboursAboveAndLeftAndCopiesSplatEdges()
 	{
@@ -290,7 +286,6 @@ public class TerrainToolsTests
 		Assert.Equal((1f, 0f), (t1.GetAlphamaps(5, 15, 1, 1)[0, 0, 1], t1.GetAlphamaps(5, 14, 1, 1)[0, 0, 1]));
 	}
 
-	// Job 5
 	[Fact]
 	public void SmoothLowersASpikePlainAndHonoursTheAdvancedCurves()
 	{
@@ -331,7 +326,6 @@ public class TerrainToolsTests
 		Assert.Equal(0.8f, heights(c)[24, 4]);
 	}
 
-	// Job 6
 	[Fact]
 	public void PerlinHeightmapToolFillsPreviewOutputAndRawBytes()
 	{
@@ -362,7 +356,6 @@ public class TerrainToolsTests
 		for (int i = 0; i < 32; i += 2) Assert.Equal((mac[i], mac[i + 1]), (win[i + 1], win[i]));
 	}
 
-	// Job 7
 	[Fact]
 	public void PatternToolStampsUntilEveryPatternIsPlaced()
 	{
@@ -385,7 +378,6 @@ public class TerrainToolsTests
 		Assert.Contains(tool.output_texture.GetPixels(), px => px == Color.white);
 	}
 
-	// Job 8
 	[Fact]
 	public void TextureToolKeepsPixelsOfActiveRangesAndBlacksTheRest()
 	{
@@ -404,7 +396,6 @@ public class TerrainToolsTests
 		Assert.Equal(new[] { red, Color.black, new Color(0, 0, 1), Color.white }, outp);
 	}
 
-	// Job 9
 	[Fact]
 	public void MeshCaptureDrawsTopDownAndPacksTheScale()
 	{
@@ -424,7 +415,6 @@ public class TerrainToolsTests
 		Assert.Equal(1.5f, tc.get_scale_from_image(img));
 	}
 
-	// Job 10
 	[Fact]
 	public void ReferencesAreStoredByNameAndFoundAgain()
 	{
@@ -443,7 +433,6 @@ public class TerrainToolsTests
 		Assert.Equal((island, rock, rocks.transform), (e.terrain, o.object1, o.parent));
 	}
 
-	// Job 11
 	[Fact]
 	public void TilesAndHelpers()
 	{
@@ -496,7 +485,7 @@ public class TerrainToolsTests
 		Assert.IsType<RTP_LODmanager>(tc.rtpLod_script);
 	}
 
-	// Branches and error paths the jobs rest on.
+	// Branches and error paths of the tools.
 
 	[Fact]
 	public void StitchNeedsOneAndAHalfSamplesAndEqualResolutions()
