@@ -1,8 +1,5 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
-using Boo.Lang;
-using UnityScript.Lang;
 
 public partial class terraincomposer_save : MonoBehaviour
 {
@@ -64,7 +61,7 @@ public partial class terraincomposer_save : MonoBehaviour
 	
 	public virtual   void copy_description(prelayer_class prelayer1, int description_number, prelayer_class target_prelayer, int target_description_number)
 	{
-		target_prelayer.predescription.description[target_description_number].text = RuntimeServices.op_Addition(prelayer1.predescription.description[description_number].text, "#");
+		target_prelayer.predescription.description[target_description_number].text = prelayer1.predescription.description[description_number].text + "#";
 		target_prelayer.predescription.description[target_description_number].edit = prelayer1.predescription.description[description_number].edit;
 		target_prelayer.predescription.description[target_description_number].layers_active = prelayer1.predescription.description[description_number].layers_active;
 		int num = get_layer_position(0, target_description_number, target_prelayer);

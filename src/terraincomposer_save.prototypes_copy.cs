@@ -531,7 +531,7 @@ public partial class terraincomposer_save : MonoBehaviour {
 	/// object graph. Both temporary GameObjects are destroyed at once; only the cloned prelayer
 	/// object is kept.
 	/// </summary>
-	public virtual prelayer_class copy_prelayer(prelayer_class prelayer1, object copy_filter){
+	public virtual prelayer_class copy_prelayer(prelayer_class prelayer1, bool copy_filter){
 	prelayer_class prelayer=null;
 	var newGo = new GameObject();
 	var newScript1 = (save_template)newGo.AddComponent(typeof(save_template));
@@ -544,9 +544,7 @@ public partial class terraincomposer_save : MonoBehaviour {
 	prelayer=newScript1.prelayer;
 	DestroyImmediate(resultingObject);
 
-	// copy_filter arrives as an object and goes through Boo's truthiness rule, so any value Boo
-	// counts as true turns on the prefilter copy.
-	if(Boo.Lang.Runtime.RuntimeServices.ToBool(copy_filter)){
+	if(copy_filter){
 		for(int la=0;la<prelayer1.layer.Count;la++){
 		prelayer.layer[la].prefilter=copy_prefilter(prelayer1.layer[la].prefilter);
 		}

@@ -1,6 +1,5 @@
 using UnityEngine;
-using Boo.Lang;
-																																public partial class terraincomposer_save : MonoBehaviour {
+public partial class terraincomposer_save : MonoBehaviour {
 
 public virtual void calc_subfilter_value (filter_class filter,subfilter_class subfilter,float counter_y,float x)
 {
