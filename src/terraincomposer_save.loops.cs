@@ -6,57 +6,57 @@ public partial class terraincomposer_save : MonoBehaviour {
     // Preset control
     //***************************************************************
     public virtual void loop_prelayer(string command, int index, bool loop_inactive) {
-        bool close_foldout   = false;
-        bool image_auto_fold = false;
-        bool close_foldout_within_prelayer = false;
-        bool resolution_auto = false;
-        bool prefilter_index = false;
-        bool prefilter_fold = false;
-        bool output_select = false;
-        bool color_unload = false;
-        bool variable = false;
-        bool fix_database = false;
-        bool selection = false;
-        bool layer_selection = false;
-        bool set_as_default = false;
-        bool texture_resize_null = false;
         bool check_measure_normal = false;
-        bool object_parent_clear = false;
-        bool test = false;
+        bool image_auto_scale = false;
+        bool clear_parent = false;
+        bool resolution_auto = false;
+        bool erase_deactive = false;
+        bool foldout_filter = false;
+        bool foldout_subfilter = false;
+        bool unload_texture = false;
+        bool store_last_values = false;
+        bool info_database = false;
+        bool fix_database = false;
+        bool fold_layers = false;
+        bool set_as_default = false;
+        bool reset_swap_copy = false;
+        bool texture_resize_null = false;
+        bool close_all_foldout = false;
+        bool create_child_lists = false;
         bool heightmap_layer = false;
-        // These two values are set only when the command holds "(fl)"; b selects whether matching
+        // These two values are set only when the command holds "(fl)"; fold selects whether matching
         // layers are folded or unfolded.
-        layer_output_enum Layer_output_enum = new layer_output_enum();
-        bool b = new bool();
+        layer_output_enum fold_output = layer_output_enum.heightmap;
+        bool fold = false;
         int count_color_range, scount_color_range, count_splat, count_grass;
         object_class current_object;
 
 
         // Create settings
         //
-        if (command.IndexOf("(cmn)") != -1) close_foldout = true;
+        if (command.IndexOf("(cmn)") != -1) check_measure_normal = true;
         // The pattern has no closing parenthesis, so any token that begins this way sets this
         // flag.
-        if (command.IndexOf("(rsc") != -1) texture_resize_null = true;
-        if (command.IndexOf("(ias)") != -1) image_auto_fold = true;
-        if (command.IndexOf("(trn)") != -1) check_measure_normal = true;
-        if (command.IndexOf("(ed)") != -1) prefilter_index = true;
-        if (command.IndexOf("(slv)") != -1) variable = true;
-        if (command.IndexOf("(ut)") != -1) color_unload = true;
-        if (command.IndexOf("(ocr)") != -1) test = true;
+        if (command.IndexOf("(rsc") != -1) reset_swap_copy = true;
+        if (command.IndexOf("(ias)") != -1) image_auto_scale = true;
+        if (command.IndexOf("(trn)") != -1) texture_resize_null = true;
+        if (command.IndexOf("(ed)") != -1) erase_deactive = true;
+        if (command.IndexOf("(slv)") != -1) store_last_values = true;
+        if (command.IndexOf("(ut)") != -1) unload_texture = true;
+        if (command.IndexOf("(ocr)") != -1) create_child_lists = true;
         if (command.IndexOf("(asr)") != -1) resolution_auto = true;
-        if (command.IndexOf("(cpo)") != -1) close_foldout_within_prelayer = true;
-        if (command.IndexOf("(inf)") != -1) fix_database = true;
+        if (command.IndexOf("(cpo)") != -1) clear_parent = true;
+        if (command.IndexOf("(inf)") != -1) info_database = true;
         if (command.IndexOf("(eho)") != -1) heightmap_layer = true;
-        if (command.IndexOf("(caf)") != -1) object_parent_clear = true;
-        if (command.IndexOf("(ff)") != -1) prefilter_fold = true;
-        if (command.IndexOf("(fs)") != -1) output_select = true;
+        if (command.IndexOf("(caf)") != -1) close_all_foldout = true;
+        if (command.IndexOf("(ff)") != -1) foldout_filter = true;
+        if (command.IndexOf("(fs)") != -1) foldout_subfilter = true;
         if (command.IndexOf("(sad)") != -1) set_as_default = true;
-        if (command.IndexOf("(fix)") != -1) selection = true;
+        if (command.IndexOf("(fix)") != -1) fix_database = true;
 
         // Link flags and counters are reset before the walk, because the walk sets them again for
         // every reference it still finds.
-        if (selection || fix_database) {
+        if (fix_database || info_database) {
             reset_link_filter();
             reset_link_subfilter();
             // The three linked counters start at zero so that the totals counted during this call
@@ -67,16 +67,16 @@ public partial class terraincomposer_save : MonoBehaviour {
         }
 
         if (command.IndexOf("(fl)") != -1) {
-            if (command.IndexOf("(heightmap)") != -1) Layer_output_enum = layer_output_enum.heightmap;
-            else if (command.IndexOf("(color)") != -1) Layer_output_enum = layer_output_enum.color;
-            else if (command.IndexOf("(splat)") != -1) Layer_output_enum = layer_output_enum.splat;
-            else if (command.IndexOf("(tree)") != -1) Layer_output_enum = layer_output_enum.tree;
-            else if (command.IndexOf("(grass)") != -1) Layer_output_enum = layer_output_enum.grass;
-            else if (command.IndexOf("(object)") != -1) Layer_output_enum = layer_output_enum.@object;
+            if (command.IndexOf("(heightmap)") != -1) fold_output = layer_output_enum.heightmap;
+            else if (command.IndexOf("(color)") != -1) fold_output = layer_output_enum.color;
+            else if (command.IndexOf("(splat)") != -1) fold_output = layer_output_enum.splat;
+            else if (command.IndexOf("(tree)") != -1) fold_output = layer_output_enum.tree;
+            else if (command.IndexOf("(grass)") != -1) fold_output = layer_output_enum.grass;
+            else if (command.IndexOf("(object)") != -1) fold_output = layer_output_enum.@object;
 
-            if (command.IndexOf("(true)") != -1) b = true;
-            else if (command.IndexOf("(false)") != -1) b = false;
-            layer_selection = true;
+            if (command.IndexOf("(true)") != -1) fold = true;
+            else if (command.IndexOf("(false)") != -1) fold = false;
+            fold_layers = true;
         }
 
         // count_prelayer and count_layer are fields, not locals. loop_prefilter reads them to find
@@ -95,18 +95,18 @@ public partial class terraincomposer_save : MonoBehaviour {
                 prelayers[count_prelayer].prearea.step_old = prelayers[count_prelayer].prearea.step;
             }
 
-            if (texture_resize_null || object_parent_clear) {
+            if (reset_swap_copy || close_all_foldout) {
                 for (int count_description = 0; count_description < prelayers[count_prelayer].predescription.description.Count; count_description++) {
-                    if (texture_resize_null) {
+                    if (reset_swap_copy) {
                         prelayers[count_prelayer].predescription.description[count_description].swap_text = "S";
                         prelayers[count_prelayer].predescription.description[count_description].swap_select = false;
                         prelayers[count_prelayer].predescription.description[count_description].copy_select = false;
                     }
-                    if (object_parent_clear) prelayers[count_prelayer].predescription.description[count_description].foldout = false;
+                    if (close_all_foldout) prelayers[count_prelayer].predescription.description[count_description].foldout = false;
                 }
             }
 
-            if (object_parent_clear) prelayers[count_prelayer].prearea.foldout = false;
+            if (close_all_foldout) prelayers[count_prelayer].prearea.foldout = false;
 
             // Loop layers
             for (count_layer = 0; count_layer < prelayer.layer.Count; count_layer++) {
@@ -114,7 +114,7 @@ public partial class terraincomposer_save : MonoBehaviour {
                 // Erase mode removes inactive layers, and also layers whose output type is not
                 // enabled for generation. Example: a splat layer is erased while splat_output is
                 // false.
-                if (prefilter_index) {
+                if (erase_deactive) {
                     bool layer_erase = false;
                     if (!layer.active) layer_erase = true;
                     else if ((layer.output != layer_output_enum.color || !color_output)
@@ -180,7 +180,7 @@ public partial class terraincomposer_save : MonoBehaviour {
                     }
                 }
 
-                if (texture_resize_null) {
+                if (reset_swap_copy) {
                     layer.swap_text = "S";
                     layer.swap_select = false;
                     layer.copy_select = false;
@@ -191,7 +191,7 @@ public partial class terraincomposer_save : MonoBehaviour {
                     for (int count_object = 0; count_object < layer.object_output.@object.Count; count_object++) layer.object_output.@object[count_object].placed = 0;
                 }
 
-                if (object_parent_clear) {
+                if (close_all_foldout) {
                     layer.foldout = false;
                     layer.tree_output.foldout = false;
                     for (int count_tree = 0; count_tree < layer.tree_output.tree.Count; count_tree++) {
@@ -217,18 +217,18 @@ public partial class terraincomposer_save : MonoBehaviour {
                     // The flag is only ever set to true here, never cleared, so clearing it is
                     // left to the caller.
                     if (heightmap_layer) if (layer.active) if (layer.output == layer_output_enum.heightmap) heightmap_output_layer = true;
-                    if (layer_selection) {
-                        // With layer selection, layers of the chosen output are folded when b is
+                    if (fold_layers) {
+                        // With fold_layers, layers of the chosen output are folded when fold is
                         // true and unfolded when it is false. All other layers are always folded.
-                        if (layer.output == Layer_output_enum) {
-                            if (b) layer.foldout = false;
+                        if (layer.output == fold_output) {
+                            if (fold) layer.foldout = false;
                             else layer.foldout = true;
                         }
                         else layer.foldout = false;
                     }                           
     
                     for (count_tree = 0; count_tree < layer.tree_output.tree.Count; count_tree++) {
-                        if (prefilter_index) {
+                        if (erase_deactive) {
                             // Trees follow the same rule: an inactive entry, or one pointing past
                             // the first terrain's tree prototypes, is erased together with its
                             // filter selections. The counter steps back and the rest of the loop
@@ -245,14 +245,12 @@ public partial class terraincomposer_save : MonoBehaviour {
                         // tree, so a found filter also opens the tree output and that tree in the
                         // editor view.
                         call_from = 1;
-                        // Arguments are passed by position, so their order has to match the
-                        // parameter list of loop_prefilter, not the local names used here.
-                        loop_prefilter(layer.tree_output.tree[count_tree].prefilter, index, selection, fix_database, loop_inactive, image_auto_fold, check_measure_normal, color_unload, prefilter_index, variable, texture_resize_null, close_foldout, object_parent_clear, prefilter_fold, output_select, set_as_default);
+                        loop_prefilter(layer.tree_output.tree[count_tree].prefilter, index, fix_database, info_database, loop_inactive, image_auto_scale, texture_resize_null, unload_texture, erase_deactive, store_last_values, reset_swap_copy, check_measure_normal, close_all_foldout, foldout_filter, foldout_subfilter, set_as_default);
                     }
 
                     if (layer.output == layer_output_enum.@object) {
                         for (int count_object = 0; count_object < layer.object_output.@object.Count; count_object++) {
-                            if (prefilter_index && (!layer.object_output.object_value.active[count_object])) {
+                            if (erase_deactive && (!layer.object_output.object_value.active[count_object])) {
                                 // The object list is reached through the prelayer list with the
                                 // field counters here, so those counters must still point at the
                                 // layer being processed.
@@ -263,15 +261,15 @@ public partial class terraincomposer_save : MonoBehaviour {
                             }
                             else {
                                 current_object = layer.object_output.@object[count_object];
-                                if ((selection) || (fix_database)) {
+                                if ((fix_database) || (info_database)) {
                                     // A prelayer index above the last prelayer cannot be resolved.
-                                    // In the plain selection pass the dangling reference is
-                                    // cleared by setting the index to -1. A fix_database pass only
+                                    // A fix_database pass clears the dangling reference by
+                                    // setting the index to -1. An info_database pass only
                                     // reports through the counters and leaves the reference
                                     // untouched.
                                     if (current_object.prelayer_created) {
                                         if (current_object.prelayer_index > prelayers.Count - 1) {
-                                            if (!fix_database) {
+                                            if (!info_database) {
                                                 Debug.Log("Prelayer reference -> " + current_object.prelayer_index + " not found, erasing reference entry...");
                                                 current_object.prelayer_created = false;
                                                 current_object.prelayer_index = -1;
@@ -281,7 +279,7 @@ public partial class terraincomposer_save : MonoBehaviour {
                                             // Marking the referenced prelayer as linked keeps it
                                             // alive through erase_unlinked_prelayer at the end of
                                             // this method.
-                                            if (!fix_database)  prelayers[current_object.prelayer_index].linked = true;
+                                            if (!info_database)  prelayers[current_object.prelayer_index].linked = true;
                                             else settings.prelayers_linked ++;
                                         }
                                     }
@@ -290,8 +288,8 @@ public partial class terraincomposer_save : MonoBehaviour {
                                 // Clear parent of unnecessary children
                                 if (layer.object_output.object_value.active[count_object]) {
                                     if (object_output || loop_inactive) {
-                                        if (close_foldout_within_prelayer) {
-                                            if (test) create_object_child_list(current_object);
+                                        if (clear_parent) {
+                                            if (create_child_lists) create_object_child_list(current_object);
                                             Transform parent = current_object.parent;
                                             // Every transform under the parent is destroyed except
                                             // the parent itself. GetComponentsInChildren also
@@ -318,7 +316,7 @@ public partial class terraincomposer_save : MonoBehaviour {
 
                     // Filter
                     call_from = 0;
-                    loop_prefilter(layer.prefilter, index, selection, fix_database, loop_inactive, image_auto_fold, check_measure_normal, color_unload, prefilter_index, variable, texture_resize_null, close_foldout, object_parent_clear, prefilter_fold, output_select, set_as_default);
+                    loop_prefilter(layer.prefilter, index, fix_database, info_database, loop_inactive, image_auto_scale, texture_resize_null, unload_texture, erase_deactive, store_last_values, reset_swap_copy, check_measure_normal, close_all_foldout, foldout_filter, foldout_subfilter, set_as_default);
                 }
             }
         count_prelayer++;
@@ -326,10 +324,10 @@ public partial class terraincomposer_save : MonoBehaviour {
 
         // Only after every prelayer, filter and subfilter reference has been walked and marked
         // does it make sense to erase the entries that were never marked.
-        if ((fix_database) || (selection)) {
-            erase_unlinked_prelayer(selection);
-            erase_unlinked_filter(selection);
-            erase_unlinked_subfilter(selection);
+        if ((info_database) || (fix_database)) {
+            erase_unlinked_prelayer(fix_database);
+            erase_unlinked_filter(fix_database);
+            erase_unlinked_subfilter(fix_database);
         }
     }
 
@@ -337,10 +335,8 @@ public partial class terraincomposer_save : MonoBehaviour {
 
 
     /// <summary>
-    /// The parameter names differ from the flags that loop_prelayer passes, so each value means
-    /// whatever sits in that position at the call. The method walks every filter of the list, and
-    /// every subfilter of each filter, reading count_prelayer, count_layer and count_tree from the
-    /// fields for editor folding and area lookup.
+    /// Walks every filter of the list, and every subfilter of each filter, reading count_prelayer,
+    /// count_layer and count_tree from the fields for editor folding and area lookup.
     /// </summary>
     public virtual void loop_prefilter(prefilter_class prefilter1, int index , bool fix_database , bool info_database, bool loop_inactive,  bool image_auto_scale , bool texture_resize_null, bool unload_texture , bool erase_deactive, bool store_last_values, bool reset_swap_copy, bool check_measure_normal, bool close_all_foldout, bool foldout_filter, bool foldout_subfilter,bool set_as_default) {
 
