@@ -64,28 +64,28 @@ public partial class terraincomposer_save : MonoBehaviour
 		target_prelayer.predescription.description[target_description_number].text = prelayer1.predescription.description[description_number].text + "#";
 		target_prelayer.predescription.description[target_description_number].edit = prelayer1.predescription.description[description_number].edit;
 		target_prelayer.predescription.description[target_description_number].layers_active = prelayer1.predescription.description[description_number].layers_active;
-		int num = get_layer_position(0, target_description_number, target_prelayer);
+		int layer_position = get_layer_position(0, target_description_number, target_prelayer);
 		int count = prelayer1.predescription.description[description_number].layer_index.Count;
 		for (int i = 0; i < count; ++i)
 		{
 			// Layers are inserted at the same position in reverse order, which leaves them in the
 			// source order once all are added.
-			add_layer(target_prelayer, num, layer_output_enum.color, target_description_number, 0, false, false, false);
-			target_prelayer.layer[num] = copy_layer(prelayer1.layer[prelayer1.predescription.description[description_number].layer_index[count - 1 - i]], true, true);
+			add_layer(target_prelayer, layer_position, layer_output_enum.color, target_description_number, 0, false, false, false);
+			target_prelayer.layer[layer_position] = copy_layer(prelayer1.layer[prelayer1.predescription.description[description_number].layer_index[count - 1 - i]], true, true);
 		}
 		count_layers();
 	}
 	
 	public virtual   prefilter_class copy_prefilter(prefilter_class prefilter)
 	{
-		prefilter_class prefilter_class2 = new prefilter_class();
+		prefilter_class copy = new prefilter_class();
 		for (int i = 0; i < prefilter.filter_index.Count; ++i)
 		{
 			filter.Add(copy_filter(filter[prefilter.filter_index[i]], true));
-			prefilter_class2.filter_index.Add(filter.Count - 1);
+			copy.filter_index.Add(filter.Count - 1);
 		}
-		prefilter_class2.set_filter_text();
-		return prefilter_class2;
+		copy.set_filter_text();
+		return copy;
 	}
 	
 	public virtual   filter_class copy_filter(filter_class filter, bool copy_subfilter)
@@ -129,7 +129,7 @@ public partial class terraincomposer_save : MonoBehaviour
 		filter.precurve_x_right.curve_text = "Curve";
 		filter.precurve_z_left.curve_text = "Curve";
 		filter.precurve_z_right.curve_text = "Curve";
-		filter.color_filter = new Color((float)2, (float)2, (float)2, (float)1);
+		filter.color_filter = new Color(2, 2, 2, 1);
 		return filter;
 	}
 	
@@ -152,7 +152,7 @@ public partial class terraincomposer_save : MonoBehaviour
 			subfilter.preimage.precolor_range.color_range[i].swap_select = false;
 			subfilter.preimage.precolor_range.color_range[i].copy_select = false;
 		}
-		subfilter.color_subfilter = new Color((float)2, (float)2, (float)2, (float)1);
+		subfilter.color_subfilter = new Color(2, 2, 2, 1);
 		return subfilter;
 	}
 	
@@ -258,7 +258,7 @@ public partial class terraincomposer_save : MonoBehaviour
 		save_template = (save_template)gameObject2.GetComponent(typeof(save_template));
 		object1 = save_template.@object;
 		UnityEngine.Object.DestroyImmediate(gameObject2);
-		object1.color_object = new Color((float)2, (float)2, (float)2, (float)1);
+		object1.color_object = new Color(2, 2, 2, 1);
 		object1.swap_text = "S";
 		object1.swap_select = false;
 		object1.copy_select = false;
@@ -296,128 +296,128 @@ public partial class terraincomposer_save : MonoBehaviour
 	{
 		// Blend width in heightmap samples for the left/right seam, e.g. border_influence 30 with
 		// a conversion of 10 units per sample gives 3 samples.
-		float num = Mathf.Round(border_influence / terrains[0].heightmap_conversion.x);
+		float blend_columns = Mathf.Round(border_influence / terrains[0].heightmap_conversion.x);
 		// Blend width in samples for the top/bottom seam, rounded the same way from the y
 		// conversion.
-		float num2 = Mathf.Round(border_influence / terrains[0].heightmap_conversion.y);
+		float blend_rows = Mathf.Round(border_influence / terrains[0].heightmap_conversion.y);
 		// Only the x conversion is tested, so a narrower y spacing is not checked here; below 1.5
 		// samples there would be no interior row to interpolate and the tiles are left untouched.
 		if (!(border_influence >= terrains[0].heightmap_conversion.x * 1.5f))
 		{
 			return false;
 		}
-		int num4 = default(int);
-		int num5 = default(int);
-		int num6 = default(int);
-		float num7 = default(float);
-		float num8 = default(float);
-		float[,] array = null;
-		float[,] array2 = null;
-		float num9 = default(float);
-		float num13 = default(float);
-		float num14 = default(float);
-		float num15 = default(float);
-		float num17 = default(float);
+		int t = default(int);
+		int top_neighbor = default(int);
+		int left_neighbor = default(int);
+		float column = default(float);
+		float row = default(float);
+		float[,] strip = null;
+		float[,] neighbor_strip = null;
+		float seam_height = default(float);
+		float neighbor_anchor = default(float);
+		float own_step = default(float);
+		float neighbor_step = default(float);
+		float own_anchor = default(float);
 		for (int i = 0; i < terrains.Count; ++i)
 		{
-			num5 = -1;
-			num6 = -1;
-			num4 = 0;
-			while (num4 < terrains.Count)
+			top_neighbor = -1;
+			left_neighbor = -1;
+			t = 0;
+			while (t < terrains.Count)
 			{
-				if (num4 != i)
+				if (t != i)
 				{
 					// A neighbour above is any tile whose rect contains a point one sample beyond
 					// this tile's top edge at its centre column; only the first match is kept.
-					if (terrains[num4].rect.Contains(new Vector2(terrains[i].rect.center.x, terrains[i].rect.yMax + terrains[i].heightmap_conversion.y)) && num5 == -1)
+					if (terrains[t].rect.Contains(new Vector2(terrains[i].rect.center.x, terrains[i].rect.yMax + terrains[i].heightmap_conversion.y)) && top_neighbor == -1)
 					{
-						num5 = num4;
+						top_neighbor = t;
 					}
 					// A neighbour to the left is found the same way, one sample past the left edge
 					// at the centre row.
-					if (terrains[num4].rect.Contains(new Vector2(terrains[i].rect.xMin - terrains[i].heightmap_conversion.x, terrains[i].rect.center.y)) && num6 == -1)
+					if (terrains[t].rect.Contains(new Vector2(terrains[i].rect.xMin - terrains[i].heightmap_conversion.x, terrains[i].rect.center.y)) && left_neighbor == -1)
 					{
-						num6 = num4;
+						left_neighbor = t;
 					}
 				}
-				num4 += 1;
+				t += 1;
 			}
-			if (num5 != -1)
+			if (top_neighbor != -1)
 			{
-				// Reads the top num2 rows of this tile and the bottom num2 rows of the upper
-				// neighbour; both tiles must have the same heightmap resolution, which
+				// Reads the top blend_rows rows of this tile and the bottom blend_rows rows of the
+				// upper neighbour; both tiles must have the same heightmap resolution, which
 				// check_terrains_same_resolution reports.
-				array = terrains[i].terrain.terrainData.GetHeights(0, (int)(terrains[i].heightmap_resolution - num2), (int)terrains[i].heightmap_resolution, (int)num2);
-				array2 = terrains[num5].terrain.terrainData.GetHeights(0, 0, (int)terrains[i].heightmap_resolution, (int)num2);
+				strip = terrains[i].terrain.terrainData.GetHeights(0, (int)(terrains[i].heightmap_resolution - blend_rows), (int)terrains[i].heightmap_resolution, (int)blend_rows);
+				neighbor_strip = terrains[top_neighbor].terrain.terrainData.GetHeights(0, 0, (int)terrains[i].heightmap_resolution, (int)blend_rows);
 				for (int j = 0; j < terrains[i].heightmap_resolution; ++j)
 				{
 					// The outermost inner rows of each strip act as fixed anchors; the seam row of
 					// both tiles is set to their average and heights ramp linearly from there back
 					// to each anchor.
-					num17 = array[0, j];
-					num13 = array2[(int)(num2 - 1), j];
-					num8 = 0;
-					while (num8 < num2 - 1)
+					own_anchor = strip[0, j];
+					neighbor_anchor = neighbor_strip[(int)(blend_rows - 1), j];
+					row = 0;
+					while (row < blend_rows - 1)
 					{
-						if (num8 == 0)
+						if (row == 0)
 						{
-							// Worked example with num2 = 4: anchors 0.2 and 0.6 give a seam of 0.4
+							// Worked example with blend_rows = 4: anchors 0.2 and 0.6 give a seam of 0.4
 							// and steps of -0.0667 and +0.0667 per row, so the anchor row itself
 							// is never rewritten.
-							num9 = (num17 + num13) / 2;
-							num14 = (num17 - num9) / (num2 - 1);
-							num15 = (num13 - num9) / (num2 - 1);
-							array[(int)(num2 - num8 - 1), j] = num9;
-							array2[(int)num8, j] = num9;
+							seam_height = (own_anchor + neighbor_anchor) / 2;
+							own_step = (own_anchor - seam_height) / (blend_rows - 1);
+							neighbor_step = (neighbor_anchor - seam_height) / (blend_rows - 1);
+							strip[(int)(blend_rows - row - 1), j] = seam_height;
+							neighbor_strip[(int)row, j] = seam_height;
 						}
 						else
 						{
-							array[(int)(num2 - num8 - 1), j] = num9 + num14 * num8;
-							array2[(int)num8, j] = num9 + num15 * num8;
+							strip[(int)(blend_rows - row - 1), j] = seam_height + own_step * row;
+							neighbor_strip[(int)row, j] = seam_height + neighbor_step * row;
 						}
-						num8 += 1;
+						row += 1;
 					}
 				}
-				terrains[i].terrain.terrainData.SetHeights(0, (int)(terrains[i].heightmap_resolution - num2), array);
-				terrains[num5].terrain.terrainData.SetHeights(0, 0, array2);
+				terrains[i].terrain.terrainData.SetHeights(0, (int)(terrains[i].heightmap_resolution - blend_rows), strip);
+				terrains[top_neighbor].terrain.terrainData.SetHeights(0, 0, neighbor_strip);
 			}
-			if (num6 != -1)
+			if (left_neighbor != -1)
 			{
-				// Left seam: the first num columns of this tile meet the last num columns of the
-				// left neighbour, with the same midpoint ramp applied across columns.
-				array = terrains[i].terrain.terrainData.GetHeights(0, 0, (int)num, (int)terrains[i].heightmap_resolution);
-				array2 = terrains[num6].terrain.terrainData.GetHeights((int)(terrains[i].heightmap_resolution - num), 0, (int)num, (int)terrains[i].heightmap_resolution);
+				// Left seam: the first blend_columns columns of this tile meet the last blend_columns
+				// columns of the left neighbour, with the same midpoint ramp applied across columns.
+				strip = terrains[i].terrain.terrainData.GetHeights(0, 0, (int)blend_columns, (int)terrains[i].heightmap_resolution);
+				neighbor_strip = terrains[left_neighbor].terrain.terrainData.GetHeights((int)(terrains[i].heightmap_resolution - blend_columns), 0, (int)blend_columns, (int)terrains[i].heightmap_resolution);
 				for (int k = 0; k < terrains[i].heightmap_resolution; ++k)
 				{
-					num17 = array[k, (int)(num - 1)];
-					num13 = array2[k, 0];
-					num7 = 0;
-					while (num7 < num - 1)
+					own_anchor = strip[k, (int)(blend_columns - 1)];
+					neighbor_anchor = neighbor_strip[k, 0];
+					column = 0;
+					while (column < blend_columns - 1)
 					{
-						if (num7 == 0)
+						if (column == 0)
 						{
-							num9 = (num17 + num13) / 2;
-							num14 = (num17 - num9) / (num - 1);
-							num15 = (num13 - num9) / (num - 1);
-							array[k, (int)num7] = num9;
-							array2[k, (int)(num - num7 - 1)] = num9;
+							seam_height = (own_anchor + neighbor_anchor) / 2;
+							own_step = (own_anchor - seam_height) / (blend_columns - 1);
+							neighbor_step = (neighbor_anchor - seam_height) / (blend_columns - 1);
+							strip[k, (int)column] = seam_height;
+							neighbor_strip[k, (int)(blend_columns - column - 1)] = seam_height;
 						}
 						else
 						{
-							array[k, (int)num7] = num9 + num14 * num7;
-							array2[k, (int)(num - num7 - 1)] = num9 + num15 * num7;
+							strip[k, (int)column] = seam_height + own_step * column;
+							neighbor_strip[k, (int)(blend_columns - column - 1)] = seam_height + neighbor_step * column;
 						}
-						num7 += 1;
+						column += 1;
 					}
 				}
-				terrains[i].terrain.terrainData.SetHeights(0, 0, array);
-				terrains[num6].terrain.terrainData.SetHeights((int)(terrains[i].heightmap_resolution - num), 0, array2);
+				terrains[i].terrain.terrainData.SetHeights(0, 0, strip);
+				terrains[left_neighbor].terrain.terrainData.SetHeights((int)(terrains[i].heightmap_resolution - blend_columns), 0, neighbor_strip);
 			}
 			// Marks the tile as modified by raising its colour tint once; the 1.5 threshold stops
 			// the tint from being added twice.
 			if (!(terrains[i].color_terrain[0] >= 1.5f))
 			{
-				terrains[i].color_terrain = terrains[i].color_terrain + new Color(0.5f, 0.5f, (float)1, 0.5f);
+				terrains[i].color_terrain = terrains[i].color_terrain + new Color(0.5f, 0.5f, 1, 0.5f);
 			}
 		}
 		return true;
@@ -429,40 +429,40 @@ public partial class terraincomposer_save : MonoBehaviour
 		{
 			return;
 		}
-		float[,,] array = null;
-		int num = default(int);
-		int num2 = default(int);
+		float[,,] edge = null;
+		int tile = default(int);
+		int alphamap_resolution = default(int);
 		for (int i = 0; i < terrains[0].tiles.x; ++i)
 		{
 			for (int j = 0; j < terrains[0].tiles.y; ++j)
 			{
-				// Tiles are expected in column-major order, tiles.y entries per column, so num - 1
-				// is the tile below and num - tiles.y the tile to the left.
-				num = (int)(j + i * terrains[0].tiles.y);
+				// Tiles are expected in column-major order, tiles.y entries per column, so tile - 1
+				// is the tile below and tile - tiles.y the tile to the left.
+				tile = (int)(j + i * terrains[0].tiles.y);
 				if (j != 0)
 				{
-					num2 = terrains[num - 1].terrain.terrainData.alphamapResolution;
+					alphamap_resolution = terrains[tile - 1].terrain.terrainData.alphamapResolution;
 					// Tiles with different alphamap resolutions are skipped, and continue also
 					// skips the second edge copy for that tile.
-					if (terrains[num].terrain.terrainData.alphamapResolution != num2)
+					if (terrains[tile].terrain.terrainData.alphamapResolution != alphamap_resolution)
 					{
 						continue;
 					}
 					// Copies the neighbour's first alphamap row onto this tile's last row, so the
 					// shared edge uses identical splat weights.
-					array = terrains[num - 1].terrain.terrainData.GetAlphamaps(0, 0, num2, 1);
-					terrains[num].terrain.terrainData.SetAlphamaps(0, num2 - 1, array);
+					edge = terrains[tile - 1].terrain.terrainData.GetAlphamaps(0, 0, alphamap_resolution, 1);
+					terrains[tile].terrain.terrainData.SetAlphamaps(0, alphamap_resolution - 1, edge);
 				}
 				if (i != 0)
 				{
-					num2 = terrains[(int)(j + (i - 1) * terrains[0].tiles.y)].terrain.terrainData.alphamapResolution;
-					if (terrains[num].terrain.terrainData.alphamapResolution != num2)
+					alphamap_resolution = terrains[(int)(j + (i - 1) * terrains[0].tiles.y)].terrain.terrainData.alphamapResolution;
+					if (terrains[tile].terrain.terrainData.alphamapResolution != alphamap_resolution)
 					{
 						continue;
 					}
 					// Copies the left neighbour's last column onto this tile's first column.
-					array = terrains[(int)(j + (i - 1) * terrains[0].tiles.y)].terrain.terrainData.GetAlphamaps(num2 - 1, 0, 1, num2);
-					terrains[num].terrain.terrainData.SetAlphamaps(0, 0, array);
+					edge = terrains[(int)(j + (i - 1) * terrains[0].tiles.y)].terrain.terrainData.GetAlphamaps(alphamap_resolution - 1, 0, 1, alphamap_resolution);
+					terrains[tile].terrain.terrainData.SetAlphamaps(0, 0, edge);
 				}
 			}
 		}
@@ -475,13 +475,12 @@ public partial class terraincomposer_save : MonoBehaviour
 			return;
 		}
 		int heightmapResolution = preterrain1.terrain.terrainData.heightmapResolution;
-		float num = default(float);
-		float num2 = default(float);
-		float num3 = default(float);
-		float num4 = default(float);
-		float num5 = default(float);
-		float num6 = 1f;
-		float num7 = 1f;
+		float middle = default(float);
+		float deviation = default(float);
+		float before = default(float);
+		float after = default(float);
+		float height_factor = 1f;
+		float angle_factor = 1f;
 		heights = preterrain1.terrain.terrainData.GetHeights(0, 0, heightmapResolution, heightmapResolution);
 		// heights is [row, column]; calc_terrain_angle takes the column as x and the row as y, in world units.
 		float unit = preterrain1.terrain.terrainData.size.x / (heightmapResolution - 1);
@@ -489,63 +488,61 @@ public partial class terraincomposer_save : MonoBehaviour
 		// already smoothed in the same pass.
 		for (int i = 0; i < smooth_tool_repeat; i += 1)
 		{
-			int num8 = 0;
-			while (num8 < heightmapResolution)
+			int column = 0;
+			while (column < heightmapResolution)
 			{
 				// The first and last samples on each line are never moved, because they have only
 				// one neighbour, which keeps the tile edges fixed for stitching.
 				int j = 1;
 				while (j < heightmapResolution - 1)
 				{
-					num3 = heights[j - 1, num8];
-					num = heights[j, num8];
-					num4 = heights[j + 1, num8];
+					before = heights[j - 1, column];
+					middle = heights[j, column];
+					after = heights[j + 1, column];
 					// This is the deviation from the average of the two neighbours; strength 1
 					// with both curve factors at 1 removes it completely, and strength 0 leaves
 					// the height unchanged.
-					num2 = num - (num3 + num4) / 2;
+					deviation = middle - (before + after) / 2;
 					if (smooth_tool_advanced)
 					{
-						num6 = smooth_tool_height_curve.curve.Evaluate(num);
+						height_factor = smooth_tool_height_curve.curve.Evaluate(middle);
 						// In advanced mode the reduction is scaled by curves over the height and
 						// over the slope angle normalised by 90 degrees.
-						num7 = smooth_tool_angle_curve.curve.Evaluate(calc_terrain_angle(preterrain1, num8 * unit, j * unit, settings.smooth_angle) / 90);
+						angle_factor = smooth_tool_angle_curve.curve.Evaluate(calc_terrain_angle(preterrain1, column * unit, j * unit, settings.smooth_angle) / 90);
 					}
-					num2 *= 1 - strength * num6 * num7;
-					num5 = num2 + (num3 + num4) / 2;
-					heights[j, num8] = num5;
+					deviation *= 1 - strength * height_factor * angle_factor;
+					heights[j, column] = deviation + (before + after) / 2;
 					j += 1;
 				}
-				num8 += 1;
+				column += 1;
 			}
-			num8 = 1;
-			while (num8 < heightmapResolution - 1)
+			column = 1;
+			while (column < heightmapResolution - 1)
 			{
 				int k = 0;
 				while (k < heightmapResolution)
 				{
-					num3 = heights[k, num8 - 1];
-					num = heights[k, num8];
-					num4 = heights[k, num8 + 1];
-					num2 = num - (num3 + num4) / 2;
+					before = heights[k, column - 1];
+					middle = heights[k, column];
+					after = heights[k, column + 1];
+					deviation = middle - (before + after) / 2;
 					if (smooth_tool_advanced)
 					{
-						num6 = smooth_tool_height_curve.curve.Evaluate(num);
-						num7 = smooth_tool_angle_curve.curve.Evaluate(calc_terrain_angle(preterrain1, num8 * unit, k * unit, settings.smooth_angle) / 90);
+						height_factor = smooth_tool_height_curve.curve.Evaluate(middle);
+						angle_factor = smooth_tool_angle_curve.curve.Evaluate(calc_terrain_angle(preterrain1, column * unit, k * unit, settings.smooth_angle) / 90);
 					}
-					num2 *= 1 - strength * num6 * num7;
-					num5 = num2 + (num3 + num4) / 2;
-					heights[k, num8] = num5;
+					deviation *= 1 - strength * height_factor * angle_factor;
+					heights[k, column] = deviation + (before + after) / 2;
 					k += 1;
 				}
-				num8 += 1;
+				column += 1;
 			}
 		}
 		preterrain1.terrain.terrainData.SetHeights(0, 0, heights);
 		// Applies the same one-time modified tint as stitching.
 		if (!(preterrain1.color_terrain[0] >= 1.5f))
 		{
-			preterrain1.color_terrain = preterrain1.color_terrain + new Color(0.5f, 0.5f, (float)1, 0.5f);
+			preterrain1.color_terrain = preterrain1.color_terrain + new Color(0.5f, 0.5f, 1, 0.5f);
 		}
 	}
 	
@@ -563,7 +560,7 @@ public partial class terraincomposer_save : MonoBehaviour
 		// index equals terrains.Count.
 		if (terrains.Count > 1)
 		{
-			smooth_tool_terrain = new string[checked(terrains.Count + 1)];
+			smooth_tool_terrain = new string[terrains.Count + 1];
 			smooth_tool_terrain[terrains.Count] = "All";
 			smooth_tool_terrain_select = terrains.Count;
 		}
@@ -607,7 +604,7 @@ public partial class terraincomposer_save : MonoBehaviour
 				convert_precolor_range(subfilter[num].preimage.precolor_range);
 				num += 1;
 			}
-			converted_version = (float)1.04;
+			converted_version = 1.04f;
 		}
 	}
 	
@@ -624,8 +621,8 @@ public partial class terraincomposer_save : MonoBehaviour
 		{
 			return;
 		}
-		int width = ((Texture)texture_tool.preimage.image[0]).width;
-		int height = ((Texture)texture_tool.preimage.image[0]).height;
+		int width = texture_tool.preimage.image[0].width;
+		int height = texture_tool.preimage.image[0].height;
 		if (texture_tool.preimage.image.Count == 1)
 		{
 			texture_tool.preimage.image.Add(new Texture2D(1, 1));
@@ -634,21 +631,21 @@ public partial class terraincomposer_save : MonoBehaviour
 		{
 			texture_tool.preimage.image[1] = new Texture2D(1, 1);
 		}
-		int width2 = ((Texture)texture_tool.preimage.image[1]).width;
-		int height2 = ((Texture)texture_tool.preimage.image[1]).height;
+		int width2 = texture_tool.preimage.image[1].width;
+		int height2 = texture_tool.preimage.image[1].height;
 		if (width2 != width || height2 != height)
 		{
 			texture_tool.preimage.image[1].Resize(width, height);
 		}
 		int count = texture_tool.precolor_range.color_range.Count;
-		bool flag = false;
-		Color b = default(Color);
+		bool keep = false;
+		Color color_end = default(Color);
 		Color color = default(Color);
 		for (int i = 0; i < height; ++i)
 		{
 			for (int j = 0; j < width; ++j)
 			{
-				flag = false;
+				keep = false;
 				color = texture_tool.preimage.image[0].GetPixel(j, i);
 				for (int k = 0; k < count; ++k)
 				{
@@ -660,29 +657,29 @@ public partial class terraincomposer_save : MonoBehaviour
 					// color_start to color_end.
 					if (texture_tool.precolor_range.color_range[k].one_color)
 					{
-						b = texture_tool.precolor_range.color_range[k].color_start;
+						color_end = texture_tool.precolor_range.color_range[k].color_start;
 					}
 					else
 					{
-						b = texture_tool.precolor_range.color_range[k].color_end;
+						color_end = texture_tool.precolor_range.color_range[k].color_end;
 					}
 					// A pixel is kept if any active range matches, or if any inverted range fails
 					// to match; all other pixels are written as black.
-					if (color_in_range(color, texture_tool.precolor_range.color_range[k].color_start, b))
+					if (color_in_range(color, texture_tool.precolor_range.color_range[k].color_start, color_end))
 					{
 						if (!texture_tool.precolor_range.color_range[k].invert)
 						{
-							flag = true;
+							keep = true;
 						}
 					}
 					else if (texture_tool.precolor_range.color_range[k].invert)
 					{
-						flag = true;
+						keep = true;
 					}
 				}
-				if (!flag)
+				if (!keep)
 				{
-					color = new Color((float)0, (float)0, (float)0);
+					color = Color.black;
 				}
 				texture_tool.preimage.image[1].SetPixel(j, i, color);
 			}
@@ -695,47 +692,47 @@ public partial class terraincomposer_save : MonoBehaviour
 		AnimationCurve animationCurve = new AnimationCurve();
 		// Rebuilds the curve with tangents set to the slope of the adjacent segments, so each
 		// segment is a straight line; the end keys get a flat outer tangent.
-		for (int i = 0; i < ((System.Array)curve.keys).Length; ++i)
+		for (int i = 0; i < curve.keys.Length; ++i)
 		{
-			float num = 0;
-			float num2 = 0;
-			bool flag = false;
-			bool flag2 = false;
-			Vector2 vector = default(Vector2);
-			Vector2 vector2 = default(Vector2);
-			Vector2 vector3 = default(Vector2);
+			float in_tangent = 0;
+			float out_tangent = 0;
+			bool first = false;
+			bool last = false;
+			Vector2 from = default(Vector2);
+			Vector2 to = default(Vector2);
+			Vector2 delta = default(Vector2);
 			Keyframe keyframe = curve[i];
 			if (i == 0)
 			{
-				num = 0;
-				flag = true;
+				in_tangent = 0;
+				first = true;
 			}
-			if (i == ((System.Array)curve.keys).Length - 1)
+			if (i == curve.keys.Length - 1)
 			{
-				num2 = 0;
-				flag2 = true;
+				out_tangent = 0;
+				last = true;
 			}
-			if (!flag)
+			if (!first)
 			{
-				vector.x = curve.keys[i - 1].time;
-				vector.y = curve.keys[i - 1].value;
-				vector2.x = curve.keys[i].time;
-				vector2.y = curve.keys[i].value;
-				vector3 = vector2 - vector;
+				from.x = curve.keys[i - 1].time;
+				from.y = curve.keys[i - 1].value;
+				to.x = curve.keys[i].time;
+				to.y = curve.keys[i].value;
+				delta = to - from;
 				// Keys sharing the same time would divide by zero here.
-				num = vector3.y / vector3.x;
+				in_tangent = delta.y / delta.x;
 			}
-			if (!flag2)
+			if (!last)
 			{
-				vector.x = curve.keys[i].time;
-				vector.y = curve.keys[i].value;
-				vector2.x = curve.keys[i + 1].time;
-				vector2.y = curve.keys[i + 1].value;
-				vector3 = vector2 - vector;
-				num2 = vector3.y / vector3.x;
+				from.x = curve.keys[i].time;
+				from.y = curve.keys[i].value;
+				to.x = curve.keys[i + 1].time;
+				to.y = curve.keys[i + 1].value;
+				delta = to - from;
+				out_tangent = delta.y / delta.x;
 			}
-			keyframe.inTangent = num;
-			keyframe.outTangent = num2;
+			keyframe.inTangent = in_tangent;
+			keyframe.outTangent = out_tangent;
 			animationCurve.AddKey(keyframe);
 		}
 		return animationCurve;
@@ -748,16 +745,16 @@ public partial class terraincomposer_save : MonoBehaviour
 		offset_y += current_layer.offset.y;
 		// The +50 offset moves sampling away from the noise origin; dividing by frequency makes
 		// larger frequency values give broader features.
-		float num = Mathf.PerlinNoise((x + frequency * (offset_x + 50)) / frequency, (y + frequency * (offset_y + 50)) / frequency);
-		float num2 = 2;
-		// Each extra octave adds centred noise at a finer scale with a weight of 1/num2, e.g.
+		float noise = Mathf.PerlinNoise((x + frequency * (offset_x + 50)) / frequency, (y + frequency * (offset_y + 50)) / frequency);
+		float divisor = 2;
+		// Each extra octave adds centred noise at a finer scale with a weight of 1/divisor, e.g.
 		// detail_strength 2 gives weights 1/2, 1/4 and so on; a fractional octave count rounds up
 		// to the next whole octave.
-		for (float num3 = 1; num3 < octaves; num3 += 1)
+		for (float octave = 1; octave < octaves; octave += 1)
 		{
-			num += (Mathf.PerlinNoise((x + frequency * (offset_x + 50)) / (frequency / num2), (y + frequency * (offset_y + 50)) / (frequency / num2)) - 0.5f) / num2;
-			num2 *= detail_strength;
+			noise += (Mathf.PerlinNoise((x + frequency * (offset_x + 50)) / (frequency / divisor), (y + frequency * (offset_y + 50)) / (frequency / divisor)) - 0.5f) / divisor;
+			divisor *= detail_strength;
 		}
-		return num;
+		return noise;
 	}
 }
