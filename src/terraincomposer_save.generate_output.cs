@@ -24,15 +24,13 @@ public partial class terraincomposer_save : MonoBehaviour
         // Kept true until a normal return, so a throw partway through leaves generate_error set
         // for the caller to see.
         generate_error = true;
-        int result;
         // A zero step would make the row and column loops never advance, so the area is rejected
         // before any scanning.
         if (prelayer3.prearea.step.x == 0 || prelayer3.prearea.step.y == 0)
         {
             generate = false;
             Debug.Log("Area size is 0...");
-            result = (-1);
-            return result;
+            return -1;
         }
         else
         {
@@ -65,8 +63,7 @@ public partial class terraincomposer_save : MonoBehaviour
                         prelayer_stack.RemoveAt(prelayer_stack.Count - 1);
                         prelayer = prelayers[prelayer_stack[prelayer_stack.Count - 1]];
                         generate_error = false;
-                        result = 2;
-                        return result;
+                        return 2;
                     }
                     else
                     {
@@ -94,7 +91,7 @@ public partial class terraincomposer_save : MonoBehaviour
                             // The terrain index is appended only when there are several terrains,
                             // so single-terrain exports keep the bare file name.
                             if (terrains.Count > 1) export_name += "_" + prelayer.count_terrain;
-                            if (settings.colormap || (bool)preterrain.rtp_script)
+                            if (settings.colormap || preterrain.rtp_script)
                                 if (settings.colormap_auto_assign || settings.normalmap_auto_assign)
                                     script_base.preterrain = script_base.terrains[prelayer3.count_terrain];
                             generate_export = 1;
@@ -125,8 +122,7 @@ public partial class terraincomposer_save : MonoBehaviour
                         }
                         if (generate == false && line_output) line_generate(0);
                         generate_error = false;
-                        result = 2;
-                        return result;
+                        return 2;
                     }
                 }
 
@@ -220,7 +216,7 @@ public partial class terraincomposer_save : MonoBehaviour
                         }
                     }
 
-                    random_range = UnityEngine.Random.Range((float)0, (float)1000);
+                    random_range = UnityEngine.Random.Range(0f, 1000f);
 
                     if (color_output || splat_output || grass_output || tree_output || object_output)
                     {
@@ -338,7 +334,7 @@ public partial class terraincomposer_save : MonoBehaviour
                                         // about the same when the sample grid gets finer. With a
                                         // product of 10 the chance is one hundredth of the plain
                                         // chance.
-                                        if (random_range2 > (subfilter_value * current_layer.strength * filter_strength) / ((float)prelayer3.prearea.resolution * settings.resolution_density_conversion * ((float)prelayer3.prearea.resolution * settings.resolution_density_conversion))) continue;
+                                        if (random_range2 > (subfilter_value * current_layer.strength * filter_strength) / (prelayer3.prearea.resolution * settings.resolution_density_conversion * (prelayer3.prearea.resolution * settings.resolution_density_conversion))) continue;
                                     }
                                     else
                                     {
@@ -379,8 +375,8 @@ public partial class terraincomposer_save : MonoBehaviour
                                         // The jitter range takes its negative bound from prelayer3
                                         // and its positive bound from prelayer; the two are the
                                         // same only while prelayer3 is the active prelayer.
-                                        offset_x = UnityEngine.Random.Range((float)(-prelayer3.prearea.step.x) / 2f, (float)prelayer.prearea.step.x / 2f);
-                                        offset_z = UnityEngine.Random.Range((float)(-prelayer3.prearea.step.y) / 2f, (float)prelayer.prearea.step.y / 2f);
+                                        offset_x = UnityEngine.Random.Range(-prelayer3.prearea.step.x / 2f, prelayer.prearea.step.x / 2f);
+                                        offset_z = UnityEngine.Random.Range(-prelayer3.prearea.step.y / 2f, prelayer.prearea.step.y / 2f);
                                     }
 
                                     float ground_height = preterrain.terrain.terrainData.GetInterpolatedHeight((local_x_rot + offset_x) / preterrain.size.x, (local_y_rot + offset_z) / preterrain.size.z);
@@ -458,14 +454,14 @@ public partial class terraincomposer_save : MonoBehaviour
                                         // truncates, so small additions can drop to zero.
                                         for (int grass_index = 0; grass_index < preterrain.grass.Length; ++grass_index)
                                         {
-                                            grass_detail[grass_index].detail[detailmap_y, detailmap_x] = (int)((float)grass_detail[grass_index].detail[detailmap_y , detailmap_x] + preterrain.grass[grass_index] * settings.grass_density / ((float)prelayer3.prearea.resolution * settings.resolution_density_conversion * ((float)prelayer3.prearea.resolution * settings.resolution_density_conversion)));
+                                            grass_detail[grass_index].detail[detailmap_y, detailmap_x] = (int)(grass_detail[grass_index].detail[detailmap_y , detailmap_x] + preterrain.grass[grass_index] * settings.grass_density / (prelayer3.prearea.resolution * settings.resolution_density_conversion * (prelayer3.prearea.resolution * settings.resolution_density_conversion)));
                                         }
                                     }
                                     else
                                     {
                                         for (int grass_index = 0; grass_index < preterrain.grass.Length; ++grass_index)
                                         {
-                                            grass_detail[grass_index].detail[detailmap_y , detailmap_x] = (int)((float)grass_detail[grass_index].detail[detailmap_y , detailmap_x] + preterrain.grass[grass_index] * settings.grass_density);
+                                            grass_detail[grass_index].detail[detailmap_y , detailmap_x] = (int)(grass_detail[grass_index].detail[detailmap_y , detailmap_x] + preterrain.grass[grass_index] * settings.grass_density);
                                         }
                                     }
                                 }
@@ -524,13 +520,13 @@ public partial class terraincomposer_save : MonoBehaviour
                                     if (!cur_object.object1)
                                         continue;
                                     
-                                    random_range2 = UnityEngine.Random.Range((float)0, (float)1);
+                                    random_range2 = UnityEngine.Random.Range(0f, 1f);
 
                                     // Density scaling applies only when equal_density is set on
                                     // the object.
                                     if (settings.resolution_density && cur_object.equal_density)
                                     {
-                                        if (random_range2 > (subfilter_value * current_layer.strength * filter_strength) / ((float)prelayer3.prearea.resolution * settings.resolution_density_conversion * ((float)prelayer3.prearea.resolution * settings.resolution_density_conversion)))
+                                        if (random_range2 > (subfilter_value * current_layer.strength * filter_strength) / (prelayer3.prearea.resolution * settings.resolution_density_conversion * (prelayer3.prearea.resolution * settings.resolution_density_conversion)))
                                             continue;
                                     }
                                     else
@@ -540,7 +536,7 @@ public partial class terraincomposer_save : MonoBehaviour
                                     }
 
                                     #region Object Position, Rotate and Scale
-                                    bool root_allow = true;
+                                    bool object_allow = true;
                                     Quaternion rotation = Quaternion.identity;
                                     // position starts in world XZ, since objects are instantiated
                                     // in world space rather than in terrain-local space.
@@ -553,8 +549,8 @@ public partial class terraincomposer_save : MonoBehaviour
                                     offset.z = UnityEngine.Random.Range(position_start.z, position_end.z);
                                     if (cur_object.random_position)
                                     {
-                                        offset.x = offset.x + UnityEngine.Random.Range((float)(-prelayer3.prearea.step.x) / 2f, (float)prelayer.prearea.step.x / 2f);
-                                        offset.z = offset.z + UnityEngine.Random.Range((float)(-prelayer3.prearea.step.y) / 2f, (float)prelayer.prearea.step.y / 2f);
+                                        offset.x = offset.x + UnityEngine.Random.Range(-prelayer3.prearea.step.x / 2f, prelayer.prearea.step.x / 2f);
+                                        offset.z = offset.z + UnityEngine.Random.Range(-prelayer3.prearea.step.y / 2f, prelayer.prearea.step.y / 2f);
                                     }
 
                                     position = position + offset;
@@ -620,9 +616,9 @@ public partial class terraincomposer_save : MonoBehaviour
                                                 {
                                                     // The random extra turn is a whole number of steps,
                                                     // e.g. step 90 adds 0, 90, 180, 270 or 360.
-                                                    if (current_layer.object_output.group_rotation_step.x != 0) rotation.x = rotation.x + Mathf.Round(UnityEngine.Random.Range((float)0, (float)360 / current_layer.object_output.group_rotation_step.x)) * current_layer.object_output.group_rotation_step.x;
-                                                    if (current_layer.object_output.group_rotation_step.y != 0) rotation.y = rotation.y + Mathf.Round(UnityEngine.Random.Range((float)0, (float)360 / current_layer.object_output.group_rotation_step.y)) * current_layer.object_output.group_rotation_step.y;
-                                                    if (current_layer.object_output.group_rotation_step.z != 0) rotation.z = rotation.z + Mathf.Round(UnityEngine.Random.Range((float)0, (float)360 / current_layer.object_output.group_rotation_step.z)) * current_layer.object_output.group_rotation_step.z;
+                                                    if (current_layer.object_output.group_rotation_step.x != 0) rotation.x = rotation.x + Mathf.Round(UnityEngine.Random.Range(0f, 360f / current_layer.object_output.group_rotation_step.x)) * current_layer.object_output.group_rotation_step.x;
+                                                    if (current_layer.object_output.group_rotation_step.y != 0) rotation.y = rotation.y + Mathf.Round(UnityEngine.Random.Range(0f, 360f / current_layer.object_output.group_rotation_step.y)) * current_layer.object_output.group_rotation_step.y;
+                                                    if (current_layer.object_output.group_rotation_step.z != 0) rotation.z = rotation.z + Mathf.Round(UnityEngine.Random.Range(0f, 360f / current_layer.object_output.group_rotation_step.z)) * current_layer.object_output.group_rotation_step.z;
                                                 }
                                             }
                                         }
@@ -661,7 +657,7 @@ public partial class terraincomposer_save : MonoBehaviour
                                                 // The hit object's layer is turned into a bit to
                                                 // test against layerMask, so the height snaps only
                                                 // to surfaces on allowed layers.
-                                                layerHit = (int)Mathf.Pow(2, (float)hit.transform.gameObject.layer);
+                                                layerHit = (int)Mathf.Pow(2, hit.transform.gameObject.layer);
                                                 if((layerHit & cur_object.layerMask) != 0) position.y = hit.point.y;
                                             }
                                         }
@@ -685,13 +681,13 @@ public partial class terraincomposer_save : MonoBehaviour
                                             #region Distance check
                                             distance_level_enum object_distance_level = cur_object.distance_level;
                                             if (object_distance_level == distance_level_enum.This)
-                                                root_allow = check_object_distance(cur_object.objects_placed);
+                                                object_allow = check_object_distance(cur_object.objects_placed);
                                             else if (object_distance_level == distance_level_enum.Layer)
-                                                root_allow = check_object_distance(current_layer.objects_placed);
+                                                object_allow = check_object_distance(current_layer.objects_placed);
                                             else if (object_distance_level == distance_level_enum.LayerLevel)
-                                                root_allow = check_object_distance(prelayer3.objects_placed);
+                                                object_allow = check_object_distance(prelayer3.objects_placed);
                                             else if (object_distance_level == distance_level_enum.Global)
-                                                root_allow = check_object_distance(objects_placed);
+                                                object_allow = check_object_distance(objects_placed);
                                             #endregion
                                         }
 
@@ -700,7 +696,7 @@ public partial class terraincomposer_save : MonoBehaviour
                                         scale = scale * current_layer.object_output.scale;
                                     #endregion
 
-                                        if (root_allow)
+                                        if (object_allow)
                                         {
                                             GameObject next = null;
                                             next = (GameObject)Instantiate(cur_object.object1, position, Quaternion.identity);
@@ -792,8 +788,7 @@ public partial class terraincomposer_save : MonoBehaviour
                                                     // next call, which follows return code 3.
                                                     prelayer.y = prelayer.prearea.area.yMax;
                                                     generate_error = false;
-                                                    result = 3;
-                                                    return result;
+                                                    return 3;
                                                 }
                                             }
                                         }
@@ -811,7 +806,7 @@ public partial class terraincomposer_save : MonoBehaviour
 
                                     // The filter buffers are added into the per-pixel accumulators
                                     // and then cleared, so each layer adds only its own part.
-                                    preterrain.splat_layer[0 + count_value] = preterrain.splat_layer[0 + count_value] + preterrain.splat[0 + count_value];
+                                    preterrain.splat_layer[count_value] = preterrain.splat_layer[count_value] + preterrain.splat[count_value];
                                     count_value++;
                                 }
                                 count_value = 0;
@@ -827,7 +822,7 @@ public partial class terraincomposer_save : MonoBehaviour
                                 count_value = 0;
                                 while (count_value < preterrain.color_length)
                                 {
-                                    preterrain.color_layer[0 + count_value] = preterrain.color_layer[0 + count_value] + preterrain.color[0 + count_value];
+                                    preterrain.color_layer[count_value] = preterrain.color_layer[count_value] + preterrain.color[count_value];
                                     count_value++;
                                 }
                                 count_value = 0;
@@ -851,7 +846,7 @@ public partial class terraincomposer_save : MonoBehaviour
                             count_value = 0;
                             while (count_value < 3)
                             {
-                                color_per_pixel[(int)count_value] = (float)preterrain.color_layer[(count_value)];
+                                color_per_pixel[count_value] = preterrain.color_layer[count_value];
                                 preterrain.color_layer[(count_value)] = 0;
                                 count_value++;
                             }
@@ -861,7 +856,7 @@ public partial class terraincomposer_save : MonoBehaviour
                             count_value = 0;
                             while (count_value < 3)
                             {
-                                color_per_pixel[(int)count_value] = (float)preterrain.splat_layer[(count_value)];
+                                color_per_pixel[count_value] = preterrain.splat_layer[count_value];
                                 preterrain.splat_layer[(count_value)] = 0;
                                 count_value++;
                             }
@@ -872,8 +867,8 @@ public partial class terraincomposer_save : MonoBehaviour
                                 // and written big-endian into a raw buffer, one row per heightmap row.
                                 convert_16to8_bit(heights[heightmap_y, heightmap_x]);
                                 color_per_pixel[0] = 0f;
-                                color_per_pixel[1] = (float)byte_hi * 1f / 255f;
-                                color_per_pixel[2] = (float)byte_lo * 1f / 255f;
+                                color_per_pixel[1] = byte_hi / 255f;
+                                color_per_pixel[2] = byte_lo / 255f;
                                 color_per_pixel[3] = 0f;
 
                                 export_bytes[heightmap_x * 2 + (heightmap_y * preterrain.terrain.terrainData.heightmapResolution * 2)] = (byte)byte_hi;
@@ -897,7 +892,7 @@ public partial class terraincomposer_save : MonoBehaviour
                                     while (count_value < 4)
                                     {
 
-                                        color_per_pixel[(int)count_value] = (float)preterrain.splat_layer[(splat_alpha_index * 4 + count_value)];
+                                        color_per_pixel[count_value] = preterrain.splat_layer[splat_alpha_index * 4 + count_value];
                                         preterrain.splat_layer[(splat_alpha_index * 4 + count_value)] = 0;
                                         count_value++;
                                     }
@@ -909,7 +904,7 @@ public partial class terraincomposer_save : MonoBehaviour
                                 count_value = 0;
                                 while (count_value < preterrain.splat_length)
                                 {
-                                    alphamap[map_y, map_x, count_value] = (float)preterrain.splat_layer[(count_value)];
+                                    alphamap[map_y, map_x, count_value] = preterrain.splat_layer[count_value];
                                     preterrain.splat_layer[(count_value)] = 0;
                                     count_value++;
                                 }
@@ -925,7 +920,7 @@ public partial class terraincomposer_save : MonoBehaviour
                                     count_value = 0;
                                     while (count_value < 3)
                                     {
-                                        color_per_pixel[(int)count_value] = (float)preterrain.color_layer[(count_value)];
+                                        color_per_pixel[count_value] = preterrain.color_layer[count_value];
                                         preterrain.color_layer[(count_value)] = 0;
                                         count_value++;
                                     }
@@ -939,7 +934,7 @@ public partial class terraincomposer_save : MonoBehaviour
                                     count_value = 0;
                                     while (count_value < preterrain.color_length)
                                     {
-                                        alphamap[map_y, map_x, count_value] = (float)preterrain.color_layer[(count_value)];
+                                        alphamap[map_y, map_x, count_value] = preterrain.color_layer[count_value];
                                         preterrain.color_layer[(count_value)] = 0;
                                         count_value++;
                                     }
@@ -953,7 +948,7 @@ public partial class terraincomposer_save : MonoBehaviour
                                 count_value = 0;
                                 while (count_value < 3)
                                 {
-                                    color_per_pixel[(int)count_value] = (float)preterrain.color_layer[(count_value)];
+                                    color_per_pixel[count_value] = preterrain.color_layer[count_value];
                                     preterrain.color_layer[(count_value)] = 0;
                                     count_value++;
                                 }
@@ -975,8 +970,7 @@ public partial class terraincomposer_save : MonoBehaviour
                             prelayer3.y = prelayer3.counter_y;
                             generate_time = Time.realtimeSinceStartup - generate_time_start;
                             generate_error = false;
-                            result = 4;
-                            return result;
+                            return 4;
                         }
                     }
                     else if (row_object_count > object_speed)
@@ -989,8 +983,7 @@ public partial class terraincomposer_save : MonoBehaviour
                         object_frames = 1 / (Time.realtimeSinceStartup - auto_speed_object_time);
                         auto_speed_object_time = Time.realtimeSinceStartup;
                         generate_error = false;
-                        result = 4;
-                        return result;
+                        return 4;
                     }
                 }
                 // A finished row clears the resume offset so the next row starts at the left edge.
@@ -1001,8 +994,7 @@ public partial class terraincomposer_save : MonoBehaviour
             prelayer3.y = prelayer3.y - (generate_speed + 1) * prelayer.prearea.step.y;
             generate_time = Time.realtimeSinceStartup - generate_time_start;
             generate_error = false;
-            result = 1;
-            return result;
+            return 1;
         }
     }
 }
