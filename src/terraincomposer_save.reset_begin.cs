@@ -38,24 +38,24 @@ public virtual void terrain_reset_splat (terrain_class preterrain1)
 			// array is written directly.
 			UInt64 alphamapresolution = 0; 
 			int size_x = preterrain1.terrain.terrainData.alphamapResolution; 
-			int splatlenght = preterrain1.terrain.terrainData.alphamapLayers; 
+			int splat_layers = preterrain1.terrain.terrainData.alphamapLayers; 
 			bool clear = false; 
 			int y, x;
 			
-			// This is the element count of a size_x by size_x by splatlenght array, used to tell
+			// This is the element count of a size_x by size_x by splat_layers array, used to tell
 			// whether the cached alphamap still fits this terrain.
-			alphamapresolution = (UInt64)(size_x*size_x*splatlenght); 
+			alphamapresolution = (UInt64)(size_x*size_x*splat_layers); 
 			// The alphamap is reused across tiles. It is only rebuilt and cleared when the size
 			// changes, so tiles with the same resolution and layer count get the same contents.
 			if (alphamap == null) 
 			{
-				alphamap = new float[size_x, size_x, splatlenght]; 
+				alphamap = new float[size_x, size_x, splat_layers]; 
 				clear = true; 
 			}
 			else
 				if (alphamapresolution != (UInt64)alphamap.Length)
 				{
-					alphamap = new float[size_x, size_x, splatlenght]; 
+					alphamap = new float[size_x, size_x, splat_layers]; 
 					clear = true; 
 				}
 			
@@ -249,14 +249,14 @@ public virtual void terrain_reset_splat (terrain_class preterrain1)
 					if (objects.name != string.Empty)
 					{
 						if (!objects.object1)
-							objects.object1 = GameObject.Find(objects.name) as GameObject;
+							objects.object1 = GameObject.Find(objects.name);
 					}
 					
 					if (objects.parent_name != string.Empty)
 					{
 						if (!objects.parent)
 						{
-							find = GameObject.Find(objects.parent_name) as GameObject;
+							find = GameObject.Find(objects.parent_name);
 							if (find)
 								objects.parent = find.transform;	
 						}
@@ -410,7 +410,7 @@ public virtual void terrain_reset_splat (terrain_class preterrain1)
 	{
 		ushort value1; 
 		
-		value *= (float)(65535); 
+		value *= 65535f; 
 		value1 = (ushort)value;
 		byte_hi = value1 >> 8;
 		byte_lo = value1 - (byte_hi << 8); 
@@ -425,11 +425,11 @@ public virtual void terrain_reset_splat (terrain_class preterrain1)
 	{
 		uint value1; 
 		
-		value *= (float)(8388608); 
+		value *= 8388608f; 
 		value1 = (uint)value;
-		byte_hi2 = (int)((uint)value1 >> 16); 
-		byte_hi = (int)(((uint)value1 - ((uint)byte_hi2 << 16)) >> 8); 
-		byte_lo = (int)((uint)value1 - ((uint)byte_hi2 << 16) - ((uint)byte_hi << 8)); 
+		byte_hi2 = (int)(value1 >> 16); 
+		byte_hi = (int)((value1 - ((uint)byte_hi2 << 16)) >> 8); 
+		byte_lo = (int)(value1 - ((uint)byte_hi2 << 16) - ((uint)byte_hi << 8)); 
 	}
 	
 	
@@ -593,8 +593,8 @@ public virtual void terrain_reset_splat (terrain_class preterrain1)
 	/// </summary>
 	public virtual void Line (Texture2D tex, int x0, int y0, int x1, int y1, Color col)
 	{
-	 	int dy = (int)(y1-y0);
-	    int dx = (int)(x1-x0);
+	 	int dy = y1-y0;
+	    int dx = x1-x0;
 	    int stepx, stepy;
 		int frac;
 		 
@@ -747,7 +747,7 @@ public virtual void terrain_reset_splat (terrain_class preterrain1)
 		UnityEngine.Random.seed = 10; 
 		
 	    if (settings.resolution_density == true)
-	        settings.resolution_density_conversion = (1.0f/((float)settings.resolution_density_min)); 
+	        settings.resolution_density_conversion = (1.0f/settings.resolution_density_min); 
 		if ((slice_tool_active == true) && (!slice_tool_terrain))
 			ret_value = -6; 
 		else
@@ -815,21 +815,18 @@ public virtual void terrain_reset_splat (terrain_class preterrain1)
 						if ((terrains[t].splat_length == 0) && ((color_output == true) || (splat_output == true)))
 						{
 							preterrain = terrains[t]; 
-							ret_value = -3; 
-							return ret_value; 
+							return -3; 
 						}
 						if ((terrains[t].splat_length == 1) && (splat_output == true))
 						{
 							preterrain = terrains[t]; 
-							ret_value = -5; 
-							return ret_value; 
+							return -5; 
 						}
 						// Every tile needs at least as many splat layers as tile 0.
 						if (terrains[t].splat_length < terrains[0].splat_length)
 						{
 							preterrain = terrains[t]; 
-							ret_value = -7; 
-							return ret_value; 
+							return -7; 
 						}
 						terrains[t].splat = new float[terrains[t].splat_length]; 
 						// This rounds up to a multiple of 4 to fill whole RGBA alphamap textures.
@@ -885,8 +882,7 @@ public virtual void terrain_reset_splat (terrain_class preterrain1)
 						if (!((tree_output == true) && (check_treemap() == true) ||
 							(grass_output == true) && (check_grassmap() == true)))
 						{
-							ret_value = -2; 
-							return ret_value; 
+							return -2; 
 						}
 					}
 					if (prelayers.Count > 1)
@@ -964,7 +960,7 @@ public virtual void terrain_reset_splat (terrain_class preterrain1)
 		select_image_prelayer(); 
 		
 		if ((button_export == true) && (heightmap_output == true))
-			export_bytes = new byte[(int)((float)Mathf.Pow(preterrain.terrain.terrainData.heightmapResolution, 2f)*2)]; 
+			export_bytes = new byte[(int)(Mathf.Pow(preterrain.terrain.terrainData.heightmapResolution, 2f)*2)]; 
 	}
 	
 		

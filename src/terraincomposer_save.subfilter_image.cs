@@ -226,17 +226,18 @@ if (raw.flip_y == true) {
 	h_flip_y=raw_files[raw.file_index[raw.raw_number]].resolution.y-1;
 }
 
-float h21;
-float h22;
+float tile_start_x;
+float tile_start_y;
 
 
 if (raw.raw_mode == image_mode_enum.MultiTerrain) {
-				h21 = (raw_files [raw.file_index [raw.raw_number]].resolution.x / preterrain.tiles.x) * preterrain.tile_x;
-				h22 = (raw_files [raw.file_index [raw.raw_number]].resolution.y / preterrain.tiles.y) * preterrain.tile_z;
-				// In MultiTerrain mode h21/h22 shift the lookup to this terrain's tile within one
-				// shared file. Example: resolution 2048 over 4 tiles, tile_x 2, gives h21 = 1024.
-				preplace_value.x = Mathf.Round (((local_x / raw.conversion_step.x + h21) * h_flip_direction_x - raw.tile_offset_x + h_flip_x) / raw.tile_x);
-				preplace_value.y = Mathf.Round (((local_y / raw.conversion_step.y + h22) * h_flip_direction_y - raw.tile_offset_y + h_flip_y) / raw.tile_y);
+				tile_start_x = (raw_files [raw.file_index [raw.raw_number]].resolution.x / preterrain.tiles.x) * preterrain.tile_x;
+				tile_start_y = (raw_files [raw.file_index [raw.raw_number]].resolution.y / preterrain.tiles.y) * preterrain.tile_z;
+				// In MultiTerrain mode tile_start_x and tile_start_y shift the lookup to this terrain's
+				// tile within one shared file. Example: resolution 2048 over 4 tiles, tile_x 2, gives
+				// tile_start_x = 1024.
+				preplace_value.x = Mathf.Round (((local_x / raw.conversion_step.x + tile_start_x) * h_flip_direction_x - raw.tile_offset_x + h_flip_x) / raw.tile_x);
+				preplace_value.y = Mathf.Round (((local_y / raw.conversion_step.y + tile_start_y) * h_flip_direction_y - raw.tile_offset_y + h_flip_y) / raw.tile_y);
 				
 }
 else if (raw.raw_mode == image_mode_enum.Terrain) {
@@ -394,8 +395,8 @@ h_flip_y=preimage.image[preimage.image_number].height-1;
 }
 
 
-float h21;
-float h22;
+float tile_start_x;
+float tile_start_y;
 
 
 if (preimage.image_mode == image_mode_enum.Terrain) {
@@ -403,10 +404,10 @@ preplace_value.x=Mathf.Round((((local_x/preimage.conversion_step.x)*h_flip_direc
 preplace_value.y=Mathf.Round((((local_y/preimage.conversion_step.y)*h_flip_direction_y-preimage.tile_offset_y+h_flip_y)/preimage.tile_y));
 }
 else if (preimage.image_mode == image_mode_enum.MultiTerrain) {
-				h21 = (preimage.image[preimage.image_number].width / preterrain.tiles.x) * preterrain.tile_x;
-				h22 = (preimage.image[preimage.image_number].height / preterrain.tiles.y) * preterrain.tile_z;
-				preplace_value.x = Mathf.Round (((local_x / preimage.conversion_step.x + h21) * h_flip_direction_x - preimage.tile_offset_x + h_flip_x) / preimage.tile_x);
-				preplace_value.y = Mathf.Round (((local_y / preimage.conversion_step.y + h22) * h_flip_direction_y - preimage.tile_offset_y + h_flip_y) / preimage.tile_y);
+				tile_start_x = (preimage.image[preimage.image_number].width / preterrain.tiles.x) * preterrain.tile_x;
+				tile_start_y = (preimage.image[preimage.image_number].height / preterrain.tiles.y) * preterrain.tile_z;
+				preplace_value.x = Mathf.Round (((local_x / preimage.conversion_step.x + tile_start_x) * h_flip_direction_x - preimage.tile_offset_x + h_flip_x) / preimage.tile_x);
+				preplace_value.y = Mathf.Round (((local_y / preimage.conversion_step.y + tile_start_y) * h_flip_direction_y - preimage.tile_offset_y + h_flip_y) / preimage.tile_y);
 			}
 else {
 // The area-relative mode does not round, so the pixel is found only by the int cast at GetPixel,
