@@ -856,10 +856,10 @@ public partial class terraincomposer_save : MonoBehaviour {
     /// test rather than a round distance, or -1 when there is none.
     /// </summary>
     public virtual int check_object_rotate(List<Vector3> objects_placed, List<Vector3> objects_placed_rot, Vector3 position, int min_distance_rot_x, int min_distance_rot_z) {
-        Vector3 min_distance;
+        Vector3 offset;
         for (int count_position = 0; count_position < objects_placed.Count; count_position++) {
-            min_distance = position - objects_placed[count_position];
-            if (Mathf.Abs(min_distance.x) <= min_distance_rot_x) if (Mathf.Abs(min_distance.z) <= min_distance_rot_z) return count_position;
+            offset = position - objects_placed[count_position];
+            if (Mathf.Abs(offset.x) <= min_distance_rot_x) if (Mathf.Abs(offset.z) <= min_distance_rot_z) return count_position;
         }    
         return -1;
     }
@@ -921,7 +921,7 @@ public partial class terraincomposer_save : MonoBehaviour {
                     }
                     count_filter ++;
                 }
-                for (int count_tree = 0; count_tree < prelayers[count_prelayer].layer[count_layer].tree_output .tree.Count; count_tree++) {
+                for (int count_tree = 0; count_tree < prelayers[count_prelayer].layer[count_layer].tree_output.tree.Count; count_tree++) {
                     count_filter = 0;
                     while (count_filter < prelayers[count_prelayer].layer[count_layer].tree_output.tree[count_tree].prefilter.filter_index.Count) {
                         if (prelayers[count_prelayer].layer[count_layer].tree_output.tree[count_tree].prefilter.filter_index[count_filter] == filter.Count) {

@@ -574,7 +574,7 @@ public partial class terraincomposer_save : MonoBehaviour
            square1x = (short)(square1x - (square2x - (resolution - 1)));
            square3x = (short)square1x;
            square2x = (short)(resolution - 1);
-           square4x = (short)square2x;;
+           square4x = (short)square2x;
         }
         
      }
@@ -729,10 +729,10 @@ public partial class terraincomposer_save : MonoBehaviour
 
   public virtual int find_terrain_by_name(Terrain terrain)
   {
-      string terrain_split = terrain.name;
+      string terrain_name = terrain.name;
 
       for (int i = 0; i < terrains.Count; i++)
-         if (terrains[i].terrain && terrains[i].terrain.name == terrain_split) return i;
+         if (terrains[i].terrain && terrains[i].terrain.name == terrain_name) return i;
 
       return -1;
   }

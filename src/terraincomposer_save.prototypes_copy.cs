@@ -184,7 +184,7 @@ public partial class terraincomposer_save : MonoBehaviour {
 	/// Entries with no prefab are skipped; each kept entry is written to the prototype just added.
 	/// </summary>
 	public virtual void set_terrain_trees(terrain_class preterrain1){
-		List<TreePrototype> newTreePrototypes = new List<TreePrototype>();;
+		List<TreePrototype> newTreePrototypes = new List<TreePrototype>();
         for(int tre = 0 ; tre<preterrain1.treePrototypes.Count ; tre++){
         if(preterrain1.treePrototypes[tre].prefab!=null){ 
       	newTreePrototypes.Add(new TreePrototype());
@@ -252,7 +252,7 @@ public partial class terraincomposer_save : MonoBehaviour {
 	/// and the sync check both subtract 1 back, so the two must change together.
 	/// </summary>
 	public virtual void set_terrain_details(terrain_class preterrain1){
-		List<DetailPrototype> newDetailPrototypes = new List<DetailPrototype>();;
+		List<DetailPrototype> newDetailPrototypes = new List<DetailPrototype>();
         for(int de = 0 ; de<preterrain1.detailPrototypes.Count ; de++){
         if(preterrain1.detailPrototypes[de].prototype!=null||preterrain1.detailPrototypes[de].prototypeTexture!=null){ 
       	newDetailPrototypes.Add(new DetailPrototype());
@@ -482,17 +482,17 @@ public partial class terraincomposer_save : MonoBehaviour {
 	public virtual float get_scale_from_image(Texture2D image){
 	    Color value_color=new Color(0,0,0,0);
 	    value_color=image.GetPixel(0,0);
-	    Color steepness_color = new Color(0,0,0,0);
-	    float steepness;
-	    steepness_color[0]=value_color[3];
+	    Color scale_color = new Color(0,0,0,0);
+	    float scale_value;
+	    scale_color[0]=value_color[3];
 	    value_color=image.GetPixel(1,0);
-	    steepness_color[1]=value_color[3];
+	    scale_color[1]=value_color[3];
 	    value_color=image.GetPixel(2,0);
-	    steepness_color[2]=value_color[3];
+	    scale_color[2]=value_color[3];
 	    value_color=image.GetPixel(3,0);
-	    steepness_color[3]=value_color[3];
-		steepness=convert_color_to_float(steepness_color);
-	    return steepness;
+	    scale_color[3]=value_color[3];
+		scale_value=convert_color_to_float(scale_color);
+	    return scale_value;
 	}
 	
 	/// <summary>
@@ -514,7 +514,7 @@ public partial class terraincomposer_save : MonoBehaviour {
 
     // Cancel rotation:
     if (dy < 0f) angle = 2f * Mathf.PI - angle;
-    angle -= rotation*(float)3.1415926535897931f/180.0f;
+    angle -= rotation*Mathf.PI/180.0f;
     dx = Mathf.Cos(angle) * length;
     dy = Mathf.Sin(angle) * length;
 

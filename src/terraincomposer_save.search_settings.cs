@@ -506,36 +506,36 @@ public partial class terraincomposer_save  : MonoBehaviour{
 	/// </summary>
 	public virtual int get_import_resolution_to_list(int resolution){
 	
-		int zz = -1;
+		int resolution_index = -1;
 	
 		switch(resolution){
 			case 32: 
-				zz = 0; 
+				resolution_index = 0; 
 				break;
 			case 64: 
-				zz = 1; 
+				resolution_index = 1; 
 				break;
 			case 128: 
-				zz = 2; 
+				resolution_index = 2; 
 				break;
 			case 256: 
-				zz = 3; 
+				resolution_index = 3; 
 				break;
 			case 512: 
-				zz = 4; 
+				resolution_index = 4; 
 				break;
 			case 1024: 
-				zz = 5; 
+				resolution_index = 5; 
 				break;
 			case 2048: 
-				zz = 6; 
+				resolution_index = 6; 
 				break;
 			case 4096: 
-				zz = 7; 
+				resolution_index = 7; 
 				break;
 		}
 	 	
-		 return zz;
+		 return resolution_index;
 	}
 	
 	/// <summary>
@@ -855,7 +855,7 @@ public partial class terraincomposer_save  : MonoBehaviour{
 			if(!preterrain.terrain.terrainData) return;
 		
 			bool get_terrain_size = false;
-			bool get_teraain_resolution = false;
+			bool get_terrain_resolution = false;
 			bool get_terrain_conversion = false;
 			bool get_all_terrain_parameters = false;
 			bool get_terrain_parameter_setting = false;
@@ -864,7 +864,7 @@ public partial class terraincomposer_save  : MonoBehaviour{
 			bool get_terrain_detail = false;
 		
 			if(command.IndexOf("(siz)") != -1) get_terrain_size = true;
-			if(command.IndexOf("(res)") != -1) get_teraain_resolution = true;
+			if(command.IndexOf("(res)") != -1) get_terrain_resolution = true;
 			if(command.IndexOf("(con)") != -1) get_terrain_conversion = true;
 			if(command.IndexOf("(all)") != -1) get_all_terrain_parameters = true;
 			if(command.IndexOf("(fir)") != -1) get_terrain_parameter_setting = true;
@@ -885,7 +885,7 @@ public partial class terraincomposer_save  : MonoBehaviour{
 				preterrain.scale.z = preterrain.size.z / preterrain.terrain.terrainData.heightmapResolution;
 			}
 		
-			if(get_teraain_resolution || get_all_terrain_parameters){
+			if(get_terrain_resolution || get_all_terrain_parameters){
 				preterrain.heightmap_resolution = preterrain.terrain.terrainData.heightmapResolution;
 				preterrain.splatmap_resolution = preterrain.terrain.terrainData.alphamapResolution;
 				preterrain.detail_resolution = preterrain.terrain.terrainData.detailResolution;
@@ -922,7 +922,7 @@ public partial class terraincomposer_save  : MonoBehaviour{
 			
 			// Any change to size, resolution or conversion changes the area steps, so the steps of
 			// the terrain area and of every prelayer area are recomputed.
-			if(get_terrain_size || get_all_terrain_parameters || get_terrain_conversion || get_teraain_resolution || get_terrain_parameter_setting){
+			if(get_terrain_size || get_all_terrain_parameters || get_terrain_conversion || get_terrain_resolution || get_terrain_parameter_setting){
 				set_area_resolution(preterrain, preterrain.prearea);
 				set_area_resolution_prelayers(preterrain);
 			}
