@@ -93,14 +93,14 @@ public partial class terraincomposer_save : MonoBehaviour
 		// Deep copy by serialising: the value is attached to a temporary component, the object is
 		// cloned with Instantiate, and the cloned field is read back. Both temporary objects are
 		// destroyed immediately so nothing is left in the scene.
-		GameObject gameObject = new GameObject();
-		save_template save_template = (save_template)gameObject.AddComponent(typeof(save_template));
+		GameObject newGo = new GameObject();
+		save_template save_template = (save_template)newGo.AddComponent(typeof(save_template));
 		save_template.filter = filter;
-		GameObject gameObject2 = (GameObject)Instantiate(gameObject);
-		UnityEngine.Object.DestroyImmediate(gameObject);
-		save_template = (save_template)gameObject2.GetComponent(typeof(save_template));
+		GameObject resultingObject = (GameObject)Instantiate(newGo);
+		UnityEngine.Object.DestroyImmediate(newGo);
+		save_template = (save_template)resultingObject.GetComponent(typeof(save_template));
 		filter = save_template.filter;
-		UnityEngine.Object.DestroyImmediate(gameObject2);
+		UnityEngine.Object.DestroyImmediate(resultingObject);
 		// With copy_subfilter set, the subfilters are duplicated as well so the copy shares no
 		// subfilter indices with the source.
 		if (copy_subfilter)
@@ -135,14 +135,14 @@ public partial class terraincomposer_save : MonoBehaviour
 	
 	public virtual   subfilter_class copy_subfilter(subfilter_class subfilter)
 	{
-		GameObject gameObject = new GameObject();
-		save_template save_template = (save_template)gameObject.AddComponent(typeof(save_template));
+		GameObject newGo = new GameObject();
+		save_template save_template = (save_template)newGo.AddComponent(typeof(save_template));
 		save_template.subfilter = subfilter;
-		GameObject gameObject2 = (GameObject)Instantiate(gameObject);
-		UnityEngine.Object.DestroyImmediate(gameObject);
-		save_template = (save_template)gameObject2.GetComponent(typeof(save_template));
+		GameObject resultingObject = (GameObject)Instantiate(newGo);
+		UnityEngine.Object.DestroyImmediate(newGo);
+		save_template = (save_template)resultingObject.GetComponent(typeof(save_template));
 		subfilter = save_template.subfilter;
-		UnityEngine.Object.DestroyImmediate(gameObject2);
+		UnityEngine.Object.DestroyImmediate(resultingObject);
 		subfilter.swap_text = "S";
 		subfilter.swap_select = false;
 		subfilter.copy_select = false;
@@ -158,53 +158,53 @@ public partial class terraincomposer_save : MonoBehaviour
 	
 	public virtual   terrain_class copy_terrain(terrain_class preterrain1)
 	{
-		GameObject gameObject = new GameObject();
-		save_template save_template = (save_template)gameObject.AddComponent(typeof(save_template));
+		GameObject newGo = new GameObject();
+		save_template save_template = (save_template)newGo.AddComponent(typeof(save_template));
 		save_template.preterrain = preterrain1;
-		GameObject gameObject2 = (GameObject)Instantiate(gameObject);
-		UnityEngine.Object.DestroyImmediate(gameObject);
-		save_template = (save_template)gameObject2.GetComponent(typeof(save_template));
+		GameObject resultingObject = (GameObject)Instantiate(newGo);
+		UnityEngine.Object.DestroyImmediate(newGo);
+		save_template = (save_template)resultingObject.GetComponent(typeof(save_template));
 		preterrain1 = save_template.preterrain;
-		UnityEngine.Object.DestroyImmediate(gameObject2);
+		UnityEngine.Object.DestroyImmediate(resultingObject);
 		return preterrain1;
 	}
 	
 	public virtual   Terrain copy_terrain2(Terrain terrain1)
 	{
-		GameObject gameObject = new GameObject();
-		save_template save_template = (save_template)gameObject.AddComponent(typeof(save_template));
+		GameObject newGo = new GameObject();
+		save_template save_template = (save_template)newGo.AddComponent(typeof(save_template));
 		save_template.terrain = terrain1;
-		GameObject gameObject2 = (GameObject)Instantiate(gameObject);
-		UnityEngine.Object.DestroyImmediate(gameObject);
-		save_template = (save_template)gameObject2.GetComponent(typeof(save_template));
+		GameObject resultingObject = (GameObject)Instantiate(newGo);
+		UnityEngine.Object.DestroyImmediate(newGo);
+		save_template = (save_template)resultingObject.GetComponent(typeof(save_template));
 		terrain1 = save_template.terrain;
-		UnityEngine.Object.DestroyImmediate(gameObject2);
+		UnityEngine.Object.DestroyImmediate(resultingObject);
 		return terrain1;
 	}
 	
 	public virtual   animation_curve_class copy_animation_curve(animation_curve_class animation_curve)
 	{
-		GameObject gameObject = new GameObject();
-		save_template save_template = (save_template)gameObject.AddComponent(typeof(save_template));
+		GameObject newGo = new GameObject();
+		save_template save_template = (save_template)newGo.AddComponent(typeof(save_template));
 		save_template.animation_curve = animation_curve;
-		GameObject gameObject2 = (GameObject)Instantiate(gameObject);
-		UnityEngine.Object.DestroyImmediate(gameObject);
-		save_template = (save_template)gameObject2.GetComponent(typeof(save_template));
+		GameObject resultingObject = (GameObject)Instantiate(newGo);
+		UnityEngine.Object.DestroyImmediate(newGo);
+		save_template = (save_template)resultingObject.GetComponent(typeof(save_template));
 		animation_curve = save_template.animation_curve;
-		UnityEngine.Object.DestroyImmediate(gameObject2);
+		UnityEngine.Object.DestroyImmediate(resultingObject);
 		return animation_curve;
 	}
 	
 	public virtual   color_range_class copy_color_range(color_range_class color_range)
 	{
-		GameObject gameObject = new GameObject();
-		save_template save_template = (save_template)gameObject.AddComponent(typeof(save_template));
+		GameObject newGo = new GameObject();
+		save_template save_template = (save_template)newGo.AddComponent(typeof(save_template));
 		save_template.color_range = color_range;
-		GameObject gameObject2 = (GameObject)Instantiate(gameObject);
-		UnityEngine.Object.DestroyImmediate(gameObject);
-		save_template = (save_template)gameObject2.GetComponent(typeof(save_template));
+		GameObject resultingObject = (GameObject)Instantiate(newGo);
+		UnityEngine.Object.DestroyImmediate(newGo);
+		save_template = (save_template)resultingObject.GetComponent(typeof(save_template));
 		color_range = save_template.color_range;
-		UnityEngine.Object.DestroyImmediate(gameObject2);
+		UnityEngine.Object.DestroyImmediate(resultingObject);
 		color_range.swap_text = "S";
 		color_range.swap_select = false;
 		color_range.copy_select = false;
@@ -213,27 +213,27 @@ public partial class terraincomposer_save : MonoBehaviour
 	
 	public virtual   precolor_range_class copy_precolor_range(precolor_range_class precolor_range)
 	{
-		GameObject gameObject = new GameObject();
-		save_template save_template = (save_template)gameObject.AddComponent(typeof(save_template));
+		GameObject newGo = new GameObject();
+		save_template save_template = (save_template)newGo.AddComponent(typeof(save_template));
 		save_template.precolor_range = precolor_range;
-		GameObject gameObject2 = (GameObject)Instantiate(gameObject);
-		UnityEngine.Object.DestroyImmediate(gameObject);
-		save_template = (save_template)gameObject2.GetComponent(typeof(save_template));
+		GameObject resultingObject = (GameObject)Instantiate(newGo);
+		UnityEngine.Object.DestroyImmediate(newGo);
+		save_template = (save_template)resultingObject.GetComponent(typeof(save_template));
 		precolor_range = save_template.precolor_range;
-		UnityEngine.Object.DestroyImmediate(gameObject2);
+		UnityEngine.Object.DestroyImmediate(resultingObject);
 		return precolor_range;
 	}
 	
 	public virtual   tree_class copy_tree(tree_class tree)
 	{
-		GameObject gameObject = new GameObject();
-		save_template save_template = (save_template)gameObject.AddComponent(typeof(save_template));
+		GameObject newGo = new GameObject();
+		save_template save_template = (save_template)newGo.AddComponent(typeof(save_template));
 		save_template.tree = tree;
-		GameObject gameObject2 = (GameObject)Instantiate(gameObject);
-		UnityEngine.Object.DestroyImmediate(gameObject);
-		save_template = (save_template)gameObject2.GetComponent(typeof(save_template));
+		GameObject resultingObject = (GameObject)Instantiate(newGo);
+		UnityEngine.Object.DestroyImmediate(newGo);
+		save_template = (save_template)resultingObject.GetComponent(typeof(save_template));
 		tree = save_template.tree;
-		UnityEngine.Object.DestroyImmediate(gameObject2);
+		UnityEngine.Object.DestroyImmediate(resultingObject);
 		for (int i = 0; i < tree.prefilter.filter_index.Count; ++i)
 		{
 			// The tree's filters are duplicated so that editing the copy does not change the
@@ -250,14 +250,14 @@ public partial class terraincomposer_save : MonoBehaviour
 	
 	public virtual   object_class copy_object(object_class object1)
 	{
-		GameObject gameObject = new GameObject();
-		save_template save_template = (save_template)gameObject.AddComponent(typeof(save_template));
+		GameObject newGo = new GameObject();
+		save_template save_template = (save_template)newGo.AddComponent(typeof(save_template));
 		save_template.@object = object1;
-		GameObject gameObject2 = (GameObject)Instantiate(gameObject);
-		UnityEngine.Object.DestroyImmediate(gameObject);
-		save_template = (save_template)gameObject2.GetComponent(typeof(save_template));
+		GameObject resultingObject = (GameObject)Instantiate(newGo);
+		UnityEngine.Object.DestroyImmediate(newGo);
+		save_template = (save_template)resultingObject.GetComponent(typeof(save_template));
 		object1 = save_template.@object;
-		UnityEngine.Object.DestroyImmediate(gameObject2);
+		UnityEngine.Object.DestroyImmediate(resultingObject);
 		object1.color_object = new Color(2, 2, 2, 1);
 		object1.swap_text = "S";
 		object1.swap_select = false;

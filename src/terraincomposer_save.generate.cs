@@ -141,8 +141,8 @@ public partial class terraincomposer_save : MonoBehaviour {
 				float pos = precolor_range.color_range_value.curve.Evaluate(filter_value) * precolor_range.color_range.Count;
 				int i = pick_entry(precolor_range.color_range_value, precolor_range.color_range.Count);
 				color_range_class color_range = precolor_range.color_range[i];
-				Color color3 = color_range.color_start + (color_range.color_end - color_range.color_start) * Mathf.Clamp01(pos - i);
-				for (int c = 0; c < 3; c++) preterrain.color[c] = color3[c] * amount;
+				Color range_color = color_range.color_start + (color_range.color_end - color_range.color_start) * Mathf.Clamp01(pos - i);
+				for (int c = 0; c < 3; c++) preterrain.color[c] = range_color[c] * amount;
 			}
 		}
 		else if (current_layer.output == layer_output_enum.grass) {
