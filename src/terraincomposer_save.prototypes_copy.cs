@@ -483,7 +483,6 @@ public partial class terraincomposer_save : MonoBehaviour {
 	    Color value_color=new Color(0,0,0,0);
 	    value_color=image.GetPixel(0,0);
 	    Color scale_color = new Color(0,0,0,0);
-	    float scale_value;
 	    scale_color[0]=value_color[3];
 	    value_color=image.GetPixel(1,0);
 	    scale_color[1]=value_color[3];
@@ -491,8 +490,7 @@ public partial class terraincomposer_save : MonoBehaviour {
 	    scale_color[2]=value_color[3];
 	    value_color=image.GetPixel(3,0);
 	    scale_color[3]=value_color[3];
-		scale_value=convert_color_to_float(scale_color);
-	    return scale_value;
+	    return convert_color_to_float(scale_color);
 	}
 	
 	/// <summary>
